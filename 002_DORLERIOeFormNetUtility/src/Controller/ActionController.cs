@@ -1,0 +1,45 @@
+using fastJSON;
+using System.Collections.Generic;
+using System.Web;
+using DORLERIO.eForm.NetUtility.RemoteAccess;
+using DORLERIO.eForm.NetUtility.Dto;
+using DORLERIO.eForm.NetUtility.Etc;
+
+namespace DORLERIO.eForm.NetUtility.Controller
+{
+    public class ActionController
+    {
+        /// <summary>
+        /// 임의 액션 리스트 목록을 얻어옴
+        /// </summary>
+        /// <param name="dto"></param>
+        /// <param name="error"></param>
+        /// <returns></returns>
+        public Dictionary<string, object> GetListAction(eFormAuthDto dto, out string error)
+        {
+            error = string.Empty;
+            // Raw-string mode also returns error text as a string, which fastJSON then tries to
+            // parse.
+            var result = RemoteMethodUtility.CallRemoteMethod<eFormAuthDto, eFormAuthDto>(@"getList/action", dto, true);
+            if (result is string)
+            {
+                return JSON.Parse(result as string) as Dictionary<string, object>;
+            }
+            else
+            {
+                return null;
+            }
+        }
+        /// <summary>
+        /// 임의 액션 분류 목록을 얻어옴
+        /// </summary>
+        /// <param name="dto"></param>
+        /// <param name="error"></param>
+        /// <returns></returns>
+        public Dictionary<string, object> GetListCategotry(eFormAuthDto dto, out string error)
+        {
+            error = string.Empty;
+            return null;
+        }
+    }
+}

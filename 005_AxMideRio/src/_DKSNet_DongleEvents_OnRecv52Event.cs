@@ -1,0 +1,16 @@
+namespace AxMideRio
+{
+    /// <summary>
+    /// Carries the single data string of the Recv52 notification without parsing it.
+    /// </summary>
+    public class _DKSNet_DongleEvents_OnRecv52Event
+    {
+        public string data;
+
+        public _DKSNet_DongleEvents_OnRecv52Event(string data)
+        {
+            // Stored as passed; any splitting of the payload is left to the handler.
+            this.data = data;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace AxMideRio
+{
+    /// <summary>
+    /// Carries the single data string of the F2 notification without parsing it.
+    /// </summary>
+    public class _DKSNet_DongleEvents_OnRecvF2Event
+    {
+        public string data;
+
+        public _DKSNet_DongleEvents_OnRecvF2Event(string data)
+        {
+            // Stored as passed, null included.
+            this.data = data;
+        }
+    }
+}

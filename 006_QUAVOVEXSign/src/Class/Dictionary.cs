@@ -1,0 +1,9 @@
+namespace QUAVOVEX.Sign.Class
+{
+    public class Dictionary<T>
+    {
+        public Dictionary()
+        {
+        }
+    }
+}
