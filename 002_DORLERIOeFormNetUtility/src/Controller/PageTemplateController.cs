@@ -299,7 +299,7 @@ namespace DORLERIO.eForm.NetUtility.Controller
         {
             error = String.Empty;
 
-            object list = RemoteMethodUtility.CallRemoteMethod<List<PageTemplateDto>>(postParams);
+            object list = RemoteMethodUtility.CallRemoteMethod<PageTemplateDto, List<PageTemplateDto>>(postParams, "getList/all");
             if (list is List<PageTemplateDto>)
             {
                 return (list as List<PageTemplateDto>);

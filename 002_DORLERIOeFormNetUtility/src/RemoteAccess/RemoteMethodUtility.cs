@@ -253,11 +253,13 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                 // LogonExpireException; 500 becomes an ApplicationException carrying the body.
                 if (httpResponse.StatusCode == HttpStatusCode.Forbidden)
                 {
+                    httpResponse.Close();
                     throw new LogonExpireException();
                 }
                 if (httpResponse.StatusCode == HttpStatusCode.InternalServerError)
                 {
                     string err = new StreamReader(er.Response.GetResponseStream()).ReadToEnd();
+                    httpResponse.Close();
                     if (!string.IsNullOrEmpty(err))
                     {
                         throw new ApplicationException("InternalServerError\r\n" + err);
@@ -267,6 +269,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                         throw new ApplicationException("내부 서버 오류가 발생 하였습니다.");
                     }
                 }
+                httpResponse.Close();
                 return er.ToString();
             }
             catch
@@ -274,6 +277,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                 return UNKNOWN_ERROR;
             }
             string xmlStream = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+            webResponse.Close();
 
             // The raw text is returned before deserialization, so any response shape is accepted
             // in this mode.
@@ -292,10 +296,10 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
         /// </summary>
         /// <param name="postParams">호출 시 같이 전송할 파라미터</param>
         /// <returns></returns>
-        public static object CallRemoteMethod<TResponse>(Dictionary<string, string> postParams)
+        public static object CallRemoteMethod<TRequest, TResponse>(Dictionary<string, string> postParams, string remoteMethodName)
         {
             string _serverApplicationUrl = string.Empty;
-            _serverApplicationUrl = RemoteMethodUtility._serverApplicationUrl;
+            _serverApplicationUrl = GetServiceUrlDivison<TRequest>() + remoteMethodName;
             string parameters = string.Empty;
             foreach (string key in postParams.Keys)
             {
@@ -343,11 +347,13 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                 }
                 if (httpResponse.StatusCode == HttpStatusCode.Forbidden)
                 {
+                    httpResponse.Close();
                     throw new LogonExpireException();
                 }
                 if (httpResponse.StatusCode == HttpStatusCode.InternalServerError)
                 {
                     string err = new StreamReader(er.Response.GetResponseStream()).ReadToEnd();
+                    httpResponse.Close();
                     if (!string.IsNullOrEmpty(err))
                     {
                         throw new ApplicationException("InternalServerError\r\n" + err);
@@ -357,6 +363,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                         throw new ApplicationException("내부 서버 오류가 발생 하였습니다.");
                     }
                 }
+                httpResponse.Close();
                 return er.ToString();
             }
             catch
@@ -364,6 +371,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                 return UNKNOWN_ERROR;
             }
             string xmlStream = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+            webResponse.Close();
 
             TResponse responseDto = JsonConvert.DeserializeObject<TResponse>(xmlStream);
             return responseDto;
@@ -373,10 +381,10 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
         /// Same as the generic overload, but returns the response body as a string without parsing
         /// it.
         /// </summary>
-        public static object CallRemoteMethod(Dictionary<string, string> postParams)
+        public static object CallRemoteMethod<TRequest>(Dictionary<string, string> postParams, string remoteMethodName)
         {
             string _serverApplicationUrl = string.Empty;
-            _serverApplicationUrl = RemoteMethodUtility._serverApplicationUrl;
+            _serverApplicationUrl = GetServiceUrlDivison<TRequest>() + remoteMethodName;
             string parameters = string.Empty;
             foreach (string key in postParams.Keys)
             {
@@ -422,11 +430,13 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                 }
                 if (httpResponse.StatusCode == HttpStatusCode.Forbidden)
                 {
+                    httpResponse.Close();
                     throw new LogonExpireException();
                 }
                 if (httpResponse.StatusCode == HttpStatusCode.InternalServerError)
                 {
                     string err = new StreamReader(er.Response.GetResponseStream()).ReadToEnd();
+                    httpResponse.Close();
                     if (!string.IsNullOrEmpty(err))
                     {
                         throw new ApplicationException("InternalServerError\r\n" + err);
@@ -436,6 +446,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                         throw new ApplicationException("내부 서버 오류가 발생 하였습니다.");
                     }
                 }
+                httpResponse.Close();
                 return er.ToString();
             }
             catch
@@ -443,6 +454,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                 return UNKNOWN_ERROR;
             }
             string xmlStream = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+            webResponse.Close();
 
             return xmlStream;
         }
@@ -631,6 +643,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                 {
                     return UNKNOWN_ERROR;
                 }
+                httpResponse.Close();
                 return er.ToString();
             }
             catch
@@ -638,6 +651,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                 return UNKNOWN_ERROR;
             }
             string xmlStream = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+            webResponse.Close();
             return xmlStream;
         }
         /// <summary>
@@ -668,6 +682,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                     return UNKNOWN_ERROR;
                 }
                 _cookieContainer = new CookieContainer();
+                httpResponse.Close();
                 return er.ToString();
             }
             catch
@@ -676,6 +691,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                 return UNKNOWN_ERROR;
             }
             string xmlStream = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+            webResponse.Close();
             return xmlStream;
         }
         /// <summary>
@@ -706,6 +722,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                     return UNKNOWN_ERROR;
                 }
                 _cookieContainer = new CookieContainer();
+                httpResponse.Close();
                 return er.ToString();
             }
             catch
@@ -715,6 +732,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
             }
             _cookieContainer = new CookieContainer();
             string xmlStream = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+            webResponse.Close();
             return xmlStream;
         }
         /// <summary>
