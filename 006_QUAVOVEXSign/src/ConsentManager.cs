@@ -1,10 +1,6 @@
-using DORLERIO.eForm.Options;
 using DORLERIO.eForm.Viewer;
-using DORLERIO.NetUtility;
 using QUAVOVEX.Sign.Class;
 using QUAVOVEX.Sign.Dto;
-using QUAVOVEX.Sign.Services;
-using QUAVOVEX.WPF.Class;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

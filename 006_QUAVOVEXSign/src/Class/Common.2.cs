@@ -1,8 +1,6 @@
 using DORLERIO.eForm.NetUtility;
 using DORLERIO.eForm.NetUtility.Dto;
 using fastJSON;
-using InnoSignCOM.Data.List;
-using QUAVOVEX.Sign.Form;
 using Oracle.ManagedDataAccess.Client;
 using Renci.SshNet;
 using Renci.SshNet.Sftp;
@@ -316,7 +314,7 @@ namespace QUAVOVEX.Sign.Class
 
                                     #region 부서(자동완성 리스트)에 추가
                                     //부서(자동완성 리스트)에 추가
-                                    InnoSignCOM.Data.List.codename _codename = new InnoSignCOM.Data.List.codename();
+                                    QUAVOVEX.Sign.Class.codename _codename = new QUAVOVEX.Sign.Class.codename();
                                     _codename.code = dto.ItemId.ToString();
                                     _codename.name = dto.ItemName.ToString();
                                     _codename.version = dto.ItemCode.ToString();
@@ -324,7 +322,7 @@ namespace QUAVOVEX.Sign.Class
                                     #endregion
                                     #region 바텀메뉴(상세서식 - 선택 + list) 리스트에 추가
                                     //바텀메뉴(상세서식 - 선택 + list) 리스트에 추가
-                                    InnoSignCOM.Data.List.codename _codename2 = new InnoSignCOM.Data.List.codename();
+                                    QUAVOVEX.Sign.Class.codename _codename2 = new QUAVOVEX.Sign.Class.codename();
                                     _codename2.code = dto.ItemId.ToString();
                                     _codename2.name = dto.ItemName.ToString();
                                     _codename2.version = dto.ItemCode.ToString();
@@ -370,7 +368,7 @@ namespace QUAVOVEX.Sign.Class
                         }
                         #region 바텀메뉴(상세서식 - 선택 + list) 리스트에 추가
                         //바텀메뉴(상세서식 - 선택 + list) 리스트에 추가
-                        InnoSignCOM.Data.List.codename _codename = new InnoSignCOM.Data.List.codename();
+                        QUAVOVEX.Sign.Class.codename _codename = new QUAVOVEX.Sign.Class.codename();
                         _codename.code = dto.ItemId.ToString();
                         _codename.name = dto.ItemName.ToString();
                         _codename.version = dto.ItemCode.ToString();
@@ -2023,7 +2021,7 @@ namespace QUAVOVEX.Sign.Class
         //C# Datatable orderBy alphanumeric
         public static DataTable SortAlphaNumeric(this DataTable datatable, string columnName)
         {
-            return datatable.AsEnumerable().OrderBy(r => r.Field<string>(columnName), new CustomComparer()).CopyToDataTable();
+            return datatable.AsEnumerable().OrderBy(r => r.Field<string>(columnName), new global::CustomComparer()).CopyToDataTable();
         }
 
         public static string xml검색(string strdata, string selconname, string selconvalue, string headtext = "<control")

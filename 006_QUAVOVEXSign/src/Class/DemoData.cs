@@ -3,9 +3,7 @@ using System.Data;
 using System.Windows.Forms;
 using System.Linq;
 using System.ServiceModel;
-using DORLERIO.Sign.Model;
 using QUAVOVEX.Sign.Class;
-using QUAVOVEX.Sign.Service;
 
 
 namespace QUAVOVEX.Sign.Class

@@ -1,6 +1,5 @@
 using QUAVOVEX.Sign.Dao;
 using QUAVOVEX.Sign.Dto;
-using QUAVOVEX.Sign.Service.Client;
 using QUAVOVEX.Sign.Sql;
 using QUAVOVEX.Sign.Utility;
 using System;
@@ -19,11 +18,7 @@ using System.Web.Script.Serialization;
 using System.Xml;
 using System.Xml.Linq;
 using fastJSON;
-using QUAVOVEX.Sign.Model;
 using Oracle.ManagedDataAccess.Client;
-using QUAVOVEX.Constants;
-using MediInfoSignAddIn;
-using SystemHelper;
 
 namespace QUAVOVEX.Sign.Class
 {

@@ -2,6 +2,7 @@ using QUAVOVEX.Sign.Class;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Windows.Forms;
 using DORLERIO.eForm.Viewer;
 using QUAVOVEX.Sign.Sql;
@@ -527,6 +528,78 @@ namespace QUAVOVEX.Sign.Dao
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Outpatient save. Only the vendors whose queries tell the visit type apart differ from
+        /// InSaveChartMaster: "중외" uses the PDO queries, and "k" and "네오" pass "O".
+        /// </summary>
+        public bool OutSaveChartMaster(DateTime tn, string sign_code, string patid, string date, int page_count, string[] file_set, DataSet ds, Dictionary<string, string> rowdata, AxViewerCtrl avc)
+        {
+            string server = Global.configData.dic_configData["TEST_EMR_SERVER"];
+            if (server != "중외" && server != "k" && server != "네오")
+                return InSaveChartMaster(tn, sign_code, patid, date, page_count, file_set, ds, rowdata, avc);
+
+            string result = "";
+
+            if (sign_code == "" || sign_code == null)
+            {
+                System.Windows.Forms.MessageBox.Show("서식코드/명이 없습니다.");
+                return false;
+            }
+
+            if (server == "중외")
+            {
+                if (Global.configData.dic_configData["SERVER_SET|USER"] == "cst30")
+                    Global.emr_db_com.MultiExcuteQuery(SqlInsert.PDO경우_데이터저장_NEW(tn, sign_code, patid, date, page_count, file_set, rowdata), out result, ds);
+                else
+                    Global.emr_db_com.MultiExcuteQuery(SqlInsert.PDO경우_데이터저장(tn, sign_code, patid, date, page_count, file_set, rowdata), out result, ds);
+            }
+            else
+            {
+                List<byte[]> sf = ImageToByte(avc, sign_code, patid, date);
+                if (server == "k")
+                    Global.emr_db_com.k_insert_ExcuteQuery(sql_k.데이터저장("O", tn, sign_code, patid, date, page_count, file_set, rowdata), out result, ds, sf);
+                else
+                    Global.emr_db_com.k_insert_ExcuteQuery(sql_neo.데이터저장("O", tn, sign_code, patid, date, page_count, file_set, rowdata, sf), out result, ds, sf);
+                ds.Tables.Add(new DataTable());
+                ds.Tables.Add(new DataTable());
+                ds.Tables[1].Columns.Add("CHARTSEQ");
+                ds.Tables[1].Columns.Add("IMGNO");
+                ds.Tables[1].Columns.Add("CHARTDATA");
+                file_set[2] = file_set[1];
+                if (result == "성공")
+                {
+                    for (int i = 0; i < page_count; i++) ds.Tables[1].Rows.Add($"{i}", $"{i}", file_set[1] + file_set[0] + "_" + i.ToString().PadLeft(2, '0') + ".jpg");
+                }
+            }
+            if (result != "성공")
+            {
+                Logger.GetInstance().Log(LoggerLevel.Debug, "OutSaveChartMaster() - " + result);
+                System.Windows.Forms.MessageBox.Show(result);
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The viewer's pages as JPEG bytes in page order, for the inserts that carry the images
+        /// themselves. The pages are written to the temp folder, read and deleted again.
+        /// </summary>
+        public List<byte[]> ImageToByte(AxViewerCtrl avc, string sign_code, string patid, string date)
+        {
+            List<byte[]> images = new List<byte[]>();
+            string dir = Path.Combine(Application.StartupPath, "temp");
+            Directory.CreateDirectory(dir);
+            string name = string.Concat(("img_" + sign_code + "_" + patid + "_" + date).Split(Path.GetInvalidFileNameChars()));
+            avc.SaveImageFile(name, dir, 96f, 100L, false);
+            for (int i = 0; i < avc.GetTotalPageCount(); i++)
+            {
+                string file = Path.Combine(dir, name + "_" + i + ".jpg");
+                images.Add(File.ReadAllBytes(file));
+                File.Delete(file);
+            }
+            return images;
         }
     }
 }

@@ -6,7 +6,7 @@ using System.Windows;
 using QUAVOVEX.Sign.Class;
 using QUAVOVEX.Sign.Sql;
 using System.Data;
-using QUAVOVEX.Sign.Common;
+using System.IO;
 
 namespace QUAVOVEX.Sign.Dao
 {
@@ -421,6 +421,79 @@ namespace QUAVOVEX.Sign.Dao
             }
             // Branches other than the first three-way one may have rewritten a duplicate-key error
             // into the user-facing message before it is returned here.
+            return return_val;
+        }
+
+        /// <summary>
+        /// Image-only save of a document already in the EMR (tablet re-send, deletion mark). No
+        /// database row is written: ds.Tables[1] gets one row per page of the saved document,
+        /// (CHARTSEQ, IMGNO, CHARTDATA = page image path, NEWCHARTDATA = the path a re-save moves
+        /// it to, filled in by the caller). "중외" reads the page paths of the chart (서식지순번);
+        /// the others derive them from the first page's path (경로). A page count of 0 counts the
+        /// pages found beside it.
+        /// </summary>
+        public string AndDocSendimg(DateTime tn, int page_count, string[] file_set, Dictionary<string, string> rowdata, DataSet ds, Dictionary<string, object> imgstr, Dictionary<string, string> forminfo)
+        {
+            string return_val = "성공";
+            ds.Tables.Add(new DataTable());
+            ds.Tables.Add(new DataTable());
+            ds.Tables[1].Columns.Add("CHARTSEQ");
+            ds.Tables[1].Columns.Add("IMGNO");
+            ds.Tables[1].Columns.Add("CHARTDATA");
+            ds.Tables[1].Columns.Add("NEWCHARTDATA");
+            if (Global.configData.dic_configData["TEST_EMR_SERVER"] == "중외")
+            {
+                DataTableCollection tables = Global.emr_db_com.ExcuteQuery(SqlLoader.이미지경로리스트(forminfo["서식지순번"]), out return_val);
+                if (return_val == "성공")
+                {
+                    int i = 0;
+                    foreach (DataRow dr in tables[0].Select("", "순번"))
+                        ds.Tables[1].Rows.Add(forminfo["서식지순번"], i++, dr["경로"], "");
+                }
+            }
+            else
+            {
+                string path = forminfo["경로"];
+                if (page_count == 0)
+                    page_count = GetExistingPageCount(path);
+                for (int i = 0; i < page_count; i++)
+                {
+                    // 엠에스 names pages "…1_sidx.jpg", "…2_sidx.jpg"; the others "…_00.jpg", "…_01.jpg"
+                    if (Global.configData.dic_configData["TEST_EMR_SERVER"] == "엠에스")
+                        ds.Tables[1].Rows.Add(i, i, path.Substring(0, path.Length - "1_sidx.jpg".Length) + (i + 1) + "_sidx.jpg", "");
+                    else
+                        ds.Tables[1].Rows.Add(i, i, path.Substring(0, path.LastIndexOf("_")) + "_" + i.ToString().PadLeft(2, '0') + ".jpg", "");
+                }
+            }
+            return return_val;
+        }
+
+        /// <summary>
+        /// The tablet's page images ("0", "1", … in imgstr) as JPEG bytes in page order.
+        /// </summary>
+        public List<byte[]> ImageToByte(Dictionary<string, object> imgstr)
+        {
+            List<byte[]> images = new List<byte[]>();
+            for (int i = 0; i < imgstr.Count; i++)
+            {
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    (imgstr[i.ToString()] as System.Drawing.Image).Save(ms, ImageFormat.Jpeg);
+                    images.Add(ms.ToArray());
+                }
+            }
+            return images;
+        }
+
+        /// <summary>
+        /// "k" / "네오": replaces the page images of a re-saved document in the EMR (데이터수정,
+        /// @value0… bound to the pages in order).
+        /// </summary>
+        public string k_image_update(Dictionary<string, string> rowdata, Dictionary<string, string> forminfo, string fullfilename, DataSet ds, Dictionary<string, object> imgstr)
+        {
+            string return_val = "";
+            string[] query = Global.configData.dic_configData["TEST_EMR_SERVER"] == "k" ? sql_k.데이터수정(rowdata, forminfo, fullfilename, ds) : sql_neo.데이터수정(rowdata, forminfo, fullfilename, ds);
+            Global.emr_db_com.k_insert_MultiExcuteQuery(query, out return_val, new DataSet(), ImageToByte(imgstr));
             return return_val;
         }
     }

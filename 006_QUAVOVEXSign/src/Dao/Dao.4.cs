@@ -1,5 +1,3 @@
-using DORLERIO.eForm.Viewer.Forms.FormDesign;
-using DORLERIO.eForm.Viewer.OPP.OppFormDesign;
 using QUAVOVEX.Sign.Class;
 using System.Data;
 

@@ -351,6 +351,81 @@ namespace QUAVOVEX.Sign.Dao {
             return resultString;
         }
 
+        /// <summary>
+        /// 작성완료 서식 미리보기: the saved pages (from 경로, or the chart's image list for 중외) as
+        /// Base64 JPEG under docstr["imgstr"] ("0", "1", …) and the result under
+        /// docstr["resultString"].
+        /// </summary>
+        public string DocPreView(Dictionary<string, object> forminfo, Dictionary<string, object> docstr) {
+            string resultString = "성공";
+            Dictionary<string, string> imgstr = new Dictionary<string, string>();
+            try {
+                DataSet ds = new DataSet();
+                resultString = AndDocSendimg(DateTime.Now, 0, null, null, ds, null, forminfo.ToDictionary(x => x.Key, x => x.Value == null ? "" : x.Value.ToString()));
+                foreach (DataRow dr in ds.Tables[1].Rows) {
+                    string path = dr["CHARTDATA"].ToString();
+                    if (!path.Contains(Global.configData.dic_configData["TEST_EMR_SERVER_PATH"]))
+                        path = Global.configData.dic_configData["TEST_EMR_SERVER_PATH"] + path;
+                    imgstr.Add(imgstr.Count.ToString(), Convert.ToBase64String(File.ReadAllBytes(path)));
+                }
+                if (resultString == "성공" && imgstr.Count == 0) resultString = "실패 - 서식 이미지 확인 불가";
+            } catch (Exception e) {
+                resultString = "실패 - 서식 이미지 확인 불가\r\n" + e.Message;
+            }
+            docstr.Add("imgstr", imgstr);
+            docstr.Add("resultString", resultString);
+            return resultString;
+        }
+
+        /// <summary>
+        /// 작성완료 서식 수정: the saved document's component file (경로 → .jaitcomp, as written at
+        /// save) under docstr["docstr"], for the tablet to open it again.
+        /// </summary>
+        public string DocComple_Update(Dictionary<string, object> forminfo, Dictionary<string, object> docstr) {
+            string resultString = "성공";
+
+            string dFile = forminfo["경로"].ToString().Replace(".jpg", ".jaitcomp").Replace(".tif", ".jaitcomp").Replace(".enc", "");
+
+            FileInfo fi = new FileInfo(dFile);
+
+            if (fi.Exists) {
+                try {
+                    docstr.Add("docstr", File.ReadAllText(fi.FullName));
+                    resultString = "성공";
+                } catch (Exception e) {
+                    resultString = "실패 - 서식파일을 이미 이용중\r\n" + e.Message;
+                }
+            } else resultString = "실패 - 서식파일 확인 불가";
+
+            return resultString;
+        }
+
+        /// <summary>
+        /// 작성완료 서식 삭제 (tablet): the page images and component file get the deletion date
+        /// appended (MainViewer.AppendDeletionDateToFileName), then the vendor's rows are deleted.
+        /// A failure is thrown with its message.
+        /// </summary>
+        public void ReportDataDelete(Dictionary<string, string> docInfo) {
+            string resultString = "";
+            if (!Global.DBconfirm) throw new Exception("EMR SERVER 접속불가");
+
+            Global.mainform.AppendDeletionDateToFileName(ref resultString, docInfo);
+            if (resultString != "성공") throw new Exception(resultString);
+
+            string[] query = null;
+            string server = Global.configData.dic_configData["TEST_EMR_SERVER"];
+            if (server == "이원") query = new string[] { sql_lanlera.사인리스트_삭제(docInfo) };
+            else if (server == "지누스") query = sql_ginus.사인리스트_삭제(docInfo);
+            else if (server == "엠에스") query = sql_ms.사인리스트_삭제(docInfo);
+            else if (server == "비트") query = sql_bit.사인리스트_삭제(docInfo);
+            else if (server == "sim") query = sql_sim.사인리스트_삭제(docInfo);
+            else if (server == "test") query = sql_test.사인리스트_삭제(docInfo);
+            if (query != null) {
+                Global.emr_db_com.MultiExcuteQuery(query, out resultString, new DataSet());
+                if (resultString != "성공") throw new Exception(resultString);
+            }
+        }
+
         public string sftpupload(string filefullpath, string folderpath, string 기록수정기존일자 = "") {
             string strResult = "실패";
 

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace QUAVOVEX.Sign.Dao
 {
-    public class Dao
+    public partial class Dao
     {
         static QUAVOVEX.Sign.Sql.SqlLoad SqlLoader;
         static QUAVOVEX.Sign.Sql.SqlInsert SqlInsert;

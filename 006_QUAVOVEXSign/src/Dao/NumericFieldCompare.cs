@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
-using System.Windows.Controls;
 using System.Reflection.Emit;
 using System.Data;
 using QUAVOVEX.Sign.Dao;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using QUAVOVEX.Sign.Class;
-using DORLERIO.eForm.Viewer.Core.eForm.Utils;
 
 namespace QUAVOVEX.Sign.Sql
 {

@@ -1,5 +1,3 @@
-using QUAVOVEX.Sign.GlobalClass;
-using QUAVOVEX.Sign.Sql_db.Controller;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using QUAVOVEX.Sign.Class;
-using QUAVOVEX.Sign.UI;
 using System.Linq;
 using System.Windows;
 using System.Diagnostics;
 using QUAVOVEX.Sign.Dto;
-using QUAVOVEX.Sign.Util;
 
 namespace QUAVOVEX.Sign.Sql
 {

@@ -1,5 +1,4 @@
 using QUAVOVEX.Sign.Class;
-using QUAVOVEX.Sign.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Data;

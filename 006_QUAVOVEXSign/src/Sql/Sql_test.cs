@@ -1,7 +1,6 @@
 using QUAVOVEX.Sign.Class;
 using QUAVOVEX.Sign.Dao;
 using QUAVOVEX.Sign.Dto;
-using QUAVOVEX.Sign.Log;
 using Oracle.ManagedDataAccess.Client;
 using Renci.SshNet;
 using System;

@@ -1,0 +1,8 @@
+namespace QUAVOVEX.Sign.Class
+{
+    public enum LoggerLevel
+    {
+        Debug,
+        Error
+    }
+}
