@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace QUAVOVEX.Sign.Sql
 {
-    public class Sql_waterpark
+    public class Sql_k
     {
 
         private static string EscapeSql(string value)
@@ -62,6 +62,7 @@ namespace QUAVOVEX.Sign.Sql
             , string txt_out_patid = ""
             , string txt_out_name = ""
             , string txt_out_age = ""
+            , string txt_wardcode = ""
         )
         {
             cb_out_clinic_name = cb_out_clinic_name == "" ? "" : " AND t1.진료실코드 = '" + EscapeSql(cb_out_clinic_name) + "' ";
@@ -104,6 +105,7 @@ namespace QUAVOVEX.Sign.Sql
             , string txt_out_patid = ""
             , string txt_out_name = ""
             , string txt_out_age = ""
+            , string txt_wardcode = ""
         )
         {
 
@@ -111,6 +113,7 @@ namespace QUAVOVEX.Sign.Sql
             txt_out_patid = txt_out_patid == "" ? "" : " AND t1.챠트번호 LIKE '%" + EscapeSql(txt_out_patid) + "%' ";
             txt_out_name = txt_out_name == "" ? "" : " AND t1.환자이름 LIKE '%" + EscapeSql(txt_out_name) + "%' ";
             txt_out_age = txt_out_age == "" ? "" : " AND t1.환자나이 LIKE '%" + EscapeSql(txt_out_age) + "%' ";
+            txt_wardcode = txt_wardcode == "" ? "" : " AND t1.병동명 = '" + EscapeSql(MainViewer.wardcode.FirstOrDefault(x => x.Key == txt_wardcode).Value) + "' ";
             if (datepicker != "")
                 datepicker = " AND t1.입원일자 = '" + EscapeSql(datepicker) + "' ";
 
@@ -136,7 +139,7 @@ namespace QUAVOVEX.Sign.Sql
                         left outer join KCHART.dbo.TB_지원정보 t5
 	                        on t5.지원코드 = t1.진료실코드
 	                        and t5.지원구분 = '0'
-                        where RankNo = 1 " + cb_out_clinic_name + txt_out_patid + txt_out_name + txt_out_age + " order by 입원일 desc , 환자번호 asc";
+                        where RankNo = 1 " + cb_out_clinic_name + txt_out_patid + txt_out_name + txt_out_age + txt_wardcode + " order by 입원일 desc , 환자번호 asc";
             return QueryText;
         }
         public string 수술리스트(bool initflag, string from_datepicker, string datepicker   
@@ -144,12 +147,14 @@ namespace QUAVOVEX.Sign.Sql
             , string txt_out_patid = ""
             , string txt_out_name = ""
             , string txt_out_age = ""
+            , string txt_wardcode = ""
         )
         {
             cb_out_clinic_name = cb_out_clinic_name == "" ? "" : " AND t1.진료실코드 = '" + EscapeSql(cb_out_clinic_name) + "' ";
             txt_out_patid = txt_out_patid == "" ? "" : " AND t1.챠트번호 LIKE '%" + EscapeSql(txt_out_patid) + "%' ";
             txt_out_name = txt_out_name == "" ? "" : " AND t1.환자이름 LIKE '%" + EscapeSql(txt_out_name) + "%' ";
             txt_out_age = txt_out_age == "" ? "" : " AND CONCAT(FLOOR(CAST(DATEDIFF(DAY, t2.생년월일, GETDATE()) AS INTEGER) / 365.2422), 'y') LIKE '%" + EscapeSql(txt_out_age) + "%' ";
+            txt_wardcode = txt_wardcode == "" ? "" : " AND t6.병동명 = '" + EscapeSql(MainViewer.wardcode.FirstOrDefault(x => x.Key == txt_wardcode).Value) + "' ";
             datepicker = datepicker == "" ? DateTime.Now.ToString("yyyy-MM-dd") : EscapeSql(datepicker);
 
             string ptsearch_col; string ptsearch_join;
@@ -172,7 +177,7 @@ namespace QUAVOVEX.Sign.Sql
 	                        and t6.퇴원일자 >= '" + datepicker + @"' 
                         where t1.지원구분 in (10,13)
                         and t1.예약상태 != 0
-                        and 예약일자 = '" + datepicker + "' " + cb_out_clinic_name + txt_out_patid + txt_out_name + txt_out_age + " order by 예약일자 desc, 환자번호 asc";
+                        and 예약일자 = '" + datepicker + "' " + cb_out_clinic_name + txt_out_patid + txt_out_name + txt_out_age + txt_wardcode + " order by 예약일자 desc, 환자번호 asc";
             return QueryText;
         }
 
@@ -299,13 +304,14 @@ namespace QUAVOVEX.Sign.Sql
             return QueryText;
 
         }
-        public string 사인리스트2(string dtp_from_date, string dtp_to_date, string txt_patid = "", string cb_dept = "", string name = "")
+        public string 사인리스트2(string dtp_from_date, string dtp_to_date, string cb_dept = "", string txt_patid = "", string name = "", string txt_wardcode = "")
         {
             txt_patid = txt_patid == "" ? "" : " AND t1.챠트번호 like '%" + EscapeSql(txt_patid) + "%' ";
             cb_dept = cb_dept == "" ? "" : " AND t1.진료실코드 = '" + EscapeSql(cb_dept) + "' ";
             dtp_to_date = dtp_to_date == "" ? " and t1.등록일자 = '" + DateTime.Now.ToString("yyyy-MM-dd") + "' " : " and t1.등록일자 = '" + EscapeSql(dtp_to_date) + "' ";
             if (name != "" && name != null)
                 name = " and t2.환자이름 like '%" + EscapeSql(name.Trim()) + "%' ";
+            txt_wardcode = txt_wardcode == "" ? "" : " AND t1.입원정보ID in (select 입원정보ID from KCHART.dbo.TB_입원정보 where 병동명 = '" + EscapeSql(MainViewer.wardcode.FirstOrDefault(x => x.Key == txt_wardcode).Value) + "') ";
             string QueryText = "";
             QueryText = @"select 'false' as Sel, t1.챠트번호 as 환자번호, t2.환자이름 as 환자명,case when t1.입원정보ID = 0 then '외래-수술' else '입원' end as '입원/외래',t1.진료실코드 as 진료과
                         , t1.영상정보 as 서식명, t4.이름 as 작성자, FORMAT(cast(t1.수정일자 as datetime), 'yyyy-MM-dd HH:mm:ss') as 작성일시
@@ -319,7 +325,14 @@ namespace QUAVOVEX.Sign.Sql
                         left outer join  KCHART.dbo.TB_지원정보 t5
 	                        on t5.지원코드 = t1.진료실코드
 	                        and t5.지원구분 = '0'
-                        where t1.페이지번호 = '901'" + txt_patid + cb_dept + dtp_to_date + name + " order by t1.수정일자 DESC";
+                        where t1.페이지번호 = '901'" + txt_patid + cb_dept + dtp_to_date + name + txt_wardcode + " order by t1.수정일자 DESC";
+            return QueryText;
+        }
+
+        public string k차트동의서호출io(string patid)
+        {
+            string QueryText = "";
+            QueryText = "select 입원정보ID from KCHART.dbo.TB_입원정보 where 입원상태 = '1' and 챠트번호 = '" + EscapeSql(patid) + "'";
             return QueryText;
         }
 
