@@ -2277,7 +2277,7 @@ namespace MideRio
         /// </summary>
         public void Dispose()
         {
-            this.Finalize();
+            this.Unadvise();
             // Comes after the cleanup so the collector does not run it a second time on this
             // object.
             GC.SuppressFinalize(this);

@@ -47,9 +47,9 @@ namespace AxMideRio
 		/// Each event below is raised only through its RaiseOn method, which the multicaster calls.
 		/// Handlers run synchronously inside that call, in the order they were added.
 		/// </summary>
-		public event MideRio._DKSNet_DongleEvents_OnRecvSignDataEventHandler OnRecvSignData;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvSignDataEventHandler OnRecvSignData;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvPinDataEventHandler OnRecvPinData;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvPinDataEventHandler OnRecvPinData;
   
 		/// <summary>
 		/// Events typed as System.EventHandler carry no payload from the device. Subscribers get
@@ -57,51 +57,51 @@ namespace AxMideRio
 		/// </summary>
 		public event System.EventHandler OnDiscUsb;
   
-		public event MideRio._DKSNet_DongleEvents_OnDongleCardDataEventHandler OnDongleCardData;
+		public event AxMideRio._DKSNet_DongleEvents_OnDongleCardDataEventHandler OnDongleCardData;
   
-		public event MideRio._DKSNet_DongleEvents_OnReadMSREventHandler OnReadMSR;
+		public event AxMideRio._DKSNet_DongleEvents_OnReadMSREventHandler OnReadMSR;
   
-		public event MideRio._DKSNet_DongleEvents_OnTerminalReadMSREventHandler OnTerminalReadMSR;
+		public event AxMideRio._DKSNet_DongleEvents_OnTerminalReadMSREventHandler OnTerminalReadMSR;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvLineTouchEventHandler OnRecvLineTouch;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvLineTouchEventHandler OnRecvLineTouch;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvF0EventHandler OnRecvF0;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvF0EventHandler OnRecvF0;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvF2EventHandler OnRecvF2;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvF2EventHandler OnRecvF2;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvF3EventHandler OnRecvF3;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvF3EventHandler OnRecvF3;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecv51EventHandler OnRecv51;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecv51EventHandler OnRecv51;
   
 		public event System.EventHandler OnRecvBC;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecv54EventHandler OnRecv54;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecv54EventHandler OnRecv54;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvEncReaderEventHandler OnRecvEncReader;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvEncReaderEventHandler OnRecvEncReader;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvEncReaderCardEventHandler OnRecvEncReaderCard;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvEncReaderCardEventHandler OnRecvEncReaderCard;
   
 		public event System.EventHandler OnRecvEncReaderInsert;
   
 		public event System.EventHandler OnRecvEncReaderRemove;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvEncReader2ndGenEventHandler OnRecvEncReader2ndGen;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvEncReader2ndGenEventHandler OnRecvEncReader2ndGen;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvEncPCPOSEventHandler OnRecvEncPCPOS;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvEncPCPOSEventHandler OnRecvEncPCPOS;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecv52EventHandler OnRecv52;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecv52EventHandler OnRecv52;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvFirmwareUpdateEventHandler OnRecvFirmwareUpdate;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvFirmwareUpdateEventHandler OnRecvFirmwareUpdate;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvTMoneyEventHandler OnRecvTMoney;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvTMoneyEventHandler OnRecvTMoney;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvEncReaderCashICEventHandler OnRecvEncReaderCashIC;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvEncReaderCashICEventHandler OnRecvEncReaderCashIC;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvEncReaderCardKindEventHandler OnRecvEncReaderCardKind;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvEncReaderCardKindEventHandler OnRecvEncReaderCardKind;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvPrepaidCardEventHandler OnRecvPrepaidCard;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvPrepaidCardEventHandler OnRecvPrepaidCard;
   
-		public event MideRio._DKSNet_DongleEvents_OnRecvEncReaderCardStatusEventHandler OnRecvEncReaderCardStatus;
+		public event AxMideRio._DKSNet_DongleEvents_OnRecvEncReaderCardStatusEventHandler OnRecvEncReaderCardStatus;
 
 		/// <summary>
 		/// All public methods from here on follow one pattern: guard on ocx, forward the arguments
@@ -1072,13 +1072,13 @@ namespace AxMideRio
 		/// Subscribers are invoked only when at least one handler is attached. With none, the
 		/// device event is dropped and nothing else happens.
 		/// </summary>
-		internal void RaiseOnOnRecvSignData(object sender, MideRio._DKSNet_DongleEvents_OnRecvSignDataEvent e)
+		internal void RaiseOnOnRecvSignData(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvSignDataEvent e)
 		{
 			if (OnRecvSignData != null)
 				OnRecvSignData(sender, e);
 		}
 
-		internal void RaiseOnOnRecvPinData(object sender, MideRio._DKSNet_DongleEvents_OnRecvPinDataEvent e)
+		internal void RaiseOnOnRecvPinData(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvPinDataEvent e)
 		{
 			if (OnRecvPinData != null)
 				OnRecvPinData(sender, e);
@@ -1093,49 +1093,49 @@ namespace AxMideRio
 				OnDiscUsb(sender, e);
 		}
 
-		internal void RaiseOnOnDongleCardData(object sender, MideRio._DKSNet_DongleEvents_OnDongleCardDataEvent e)
+		internal void RaiseOnOnDongleCardData(object sender, AxMideRio._DKSNet_DongleEvents_OnDongleCardDataEvent e)
 		{
 			if (OnDongleCardData != null)
 				OnDongleCardData(sender, e);
 		}
 
-		internal void RaiseOnOnReadMSR(object sender, MideRio._DKSNet_DongleEvents_OnReadMSREvent e)
+		internal void RaiseOnOnReadMSR(object sender, AxMideRio._DKSNet_DongleEvents_OnReadMSREvent e)
 		{
 			if (OnReadMSR != null)
 				OnReadMSR(sender, e);
 		}
 
-		internal void RaiseOnOnTerminalReadMSR(object sender, MideRio._DKSNet_DongleEvents_OnTerminalReadMSREvent e)
+		internal void RaiseOnOnTerminalReadMSR(object sender, AxMideRio._DKSNet_DongleEvents_OnTerminalReadMSREvent e)
 		{
 			if (OnTerminalReadMSR != null)
 				OnTerminalReadMSR(sender, e);
 		}
 
-		internal void RaiseOnOnRecvLineTouch(object sender, MideRio._DKSNet_DongleEvents_OnRecvLineTouchEvent e)
+		internal void RaiseOnOnRecvLineTouch(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvLineTouchEvent e)
 		{
 			if (OnRecvLineTouch != null)
 				OnRecvLineTouch(sender, e);
 		}
 
-		internal void RaiseOnOnRecvF0(object sender, MideRio._DKSNet_DongleEvents_OnRecvF0Event e)
+		internal void RaiseOnOnRecvF0(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvF0Event e)
 		{
 			if (OnRecvF0 != null)
 				OnRecvF0(sender, e);
 		}
 
-		internal void RaiseOnOnRecvF2(object sender, MideRio._DKSNet_DongleEvents_OnRecvF2Event e)
+		internal void RaiseOnOnRecvF2(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvF2Event e)
 		{
 			if (OnRecvF2 != null)
 				OnRecvF2(sender, e);
 		}
 
-		internal void RaiseOnOnRecvF3(object sender, MideRio._DKSNet_DongleEvents_OnRecvF3Event e)
+		internal void RaiseOnOnRecvF3(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvF3Event e)
 		{
 			if (OnRecvF3 != null)
 				OnRecvF3(sender, e);
 		}
 
-		internal void RaiseOnOnRecv51(object sender, MideRio._DKSNet_DongleEvents_OnRecv51Event e)
+		internal void RaiseOnOnRecv51(object sender, AxMideRio._DKSNet_DongleEvents_OnRecv51Event e)
 		{
 			if (OnRecv51 != null)
 				OnRecv51(sender, e);
@@ -1150,19 +1150,19 @@ namespace AxMideRio
 				OnRecvBC(sender, e);
 		}
 
-		internal void RaiseOnOnRecv54(object sender, MideRio._DKSNet_DongleEvents_OnRecv54Event e)
+		internal void RaiseOnOnRecv54(object sender, AxMideRio._DKSNet_DongleEvents_OnRecv54Event e)
 		{
 			if (OnRecv54 != null)
 				OnRecv54(sender, e);
 		}
 
-		internal void RaiseOnOnRecvEncReader(object sender, MideRio._DKSNet_DongleEvents_OnRecvEncReaderEvent e)
+		internal void RaiseOnOnRecvEncReader(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvEncReaderEvent e)
 		{
 			if (OnRecvEncReader != null)
 				OnRecvEncReader(sender, e);
 		}
 
-		internal void RaiseOnOnRecvEncReaderCard(object sender, MideRio._DKSNet_DongleEvents_OnRecvEncReaderCardEvent e)
+		internal void RaiseOnOnRecvEncReaderCard(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvEncReaderCardEvent e)
 		{
 			if (OnRecvEncReaderCard != null)
 				OnRecvEncReaderCard(sender, e);
@@ -1184,19 +1184,19 @@ namespace AxMideRio
 				OnRecvEncReaderRemove(sender, e);
 		}
 
-		internal void RaiseOnOnRecvEncReader2ndGen(object sender, MideRio._DKSNet_DongleEvents_OnRecvEncReader2ndGenEvent e)
+		internal void RaiseOnOnRecvEncReader2ndGen(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvEncReader2ndGenEvent e)
 		{
 			if (OnRecvEncReader2ndGen != null)
 				OnRecvEncReader2ndGen(sender, e);
 		}
 
-		internal void RaiseOnOnRecvEncPCPOS(object sender, MideRio._DKSNet_DongleEvents_OnRecvEncPCPOSEvent e)
+		internal void RaiseOnOnRecvEncPCPOS(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvEncPCPOSEvent e)
 		{
 			if (OnRecvEncPCPOS != null)
 				OnRecvEncPCPOS(sender, e);
 		}
 
-		internal void RaiseOnOnRecv52(object sender, MideRio._DKSNet_DongleEvents_OnRecv52Event e)
+		internal void RaiseOnOnRecv52(object sender, AxMideRio._DKSNet_DongleEvents_OnRecv52Event e)
 		{
 			if (OnRecv52 != null)
 				OnRecv52(sender, e);
@@ -1206,7 +1206,7 @@ namespace AxMideRio
 		/// Progress and results of FirmwareUpdate arrive here rather than through that method's
 		/// return value, which only reports the immediate call status from the component.
 		/// </summary>
-		internal void RaiseOnOnRecvFirmwareUpdate(object sender, MideRio._DKSNet_DongleEvents_OnRecvFirmwareUpdateEvent e)
+		internal void RaiseOnOnRecvFirmwareUpdate(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvFirmwareUpdateEvent e)
 		{
 			if (OnRecvFirmwareUpdate != null)
 				OnRecvFirmwareUpdate(sender, e);
@@ -1215,31 +1215,31 @@ namespace AxMideRio
 		/// <summary>
 		/// Responses to TMoneyComm and TMoneyCommTimeout are delivered through this event.
 		/// </summary>
-		internal void RaiseOnOnRecvTMoney(object sender, MideRio._DKSNet_DongleEvents_OnRecvTMoneyEvent e)
+		internal void RaiseOnOnRecvTMoney(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvTMoneyEvent e)
 		{
 			if (OnRecvTMoney != null)
 				OnRecvTMoney(sender, e);
 		}
 
-		internal void RaiseOnOnRecvEncReaderCashIC(object sender, MideRio._DKSNet_DongleEvents_OnRecvEncReaderCashICEvent e)
+		internal void RaiseOnOnRecvEncReaderCashIC(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvEncReaderCashICEvent e)
 		{
 			if (OnRecvEncReaderCashIC != null)
 				OnRecvEncReaderCashIC(sender, e);
 		}
 
-		internal void RaiseOnOnRecvEncReaderCardKind(object sender, MideRio._DKSNet_DongleEvents_OnRecvEncReaderCardKindEvent e)
+		internal void RaiseOnOnRecvEncReaderCardKind(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvEncReaderCardKindEvent e)
 		{
 			if (OnRecvEncReaderCardKind != null)
 				OnRecvEncReaderCardKind(sender, e);
 		}
 
-		internal void RaiseOnOnRecvPrepaidCard(object sender, MideRio._DKSNet_DongleEvents_OnRecvPrepaidCardEvent e)
+		internal void RaiseOnOnRecvPrepaidCard(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvPrepaidCardEvent e)
 		{
 			if (OnRecvPrepaidCard != null)
 				OnRecvPrepaidCard(sender, e);
 		}
 
-		internal void RaiseOnOnRecvEncReaderCardStatus(object sender, MideRio._DKSNet_DongleEvents_OnRecvEncReaderCardStatusEvent e)
+		internal void RaiseOnOnRecvEncReaderCardStatus(object sender, AxMideRio._DKSNet_DongleEvents_OnRecvEncReaderCardStatusEvent e)
 		{
 			if (OnRecvEncReaderCardStatus != null)
 				OnRecvEncReaderCardStatus(sender, e);

@@ -648,10 +648,12 @@ namespace KspS1Probe
 
         private static string? FirstNonOption(string[] args)
         {
-            foreach (var arg in args)
+            // An option's value is skipped with the option, so "--baud 9600 COM3" gives COM3.
+            for (var index = 0; index < args.Length; index++)
             {
-                if (!arg.StartsWith("-", StringComparison.Ordinal))
-                    return arg;
+                if (!args[index].StartsWith("-", StringComparison.Ordinal))
+                    return args[index];
+                index++;
             }
 
             return null;
