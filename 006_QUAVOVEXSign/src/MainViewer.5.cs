@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
-using DORLERIO.eForm.Sign.Viewer;
-using DORLERIO.eForm.Sign.Viewer.Gen;
 using QUAVOVEX.Sign.Class;
 
 namespace QUAVOVEX.Sign

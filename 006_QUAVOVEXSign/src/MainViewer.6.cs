@@ -6,7 +6,6 @@ using DORLERIO.eForm.Viewer;
 using System.Collections.Generic;
 using System.Threading;
 using System.Diagnostics;
-using InnoCrypto;
 using fastJSON;
 using System.Net.Http.Headers;
 using System.Net.Http;

@@ -6,15 +6,12 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Net.NetworkInformation;
 using QUAVOVEX.Sign.Class;
-using DORLERIO.FormViewer;
-using DORLERIO.FormViewer.Structure;
 
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Drawing.Printing;
 
-using DORLERIO.FormViewer.Classes;
 using fastJSON;
 using System.Data.OleDb;
 using System.Data.SqlClient;

@@ -18,7 +18,6 @@ using System.Windows.Forms;
 using System.ServiceModel;
 using System.Net.Http;
 using Oracle.ManagedDataAccess.Client;
-using Oracle.ManagedDataAccess.Types;
 using System.Net.Sockets;
 using System.Web.Script.Serialization;
 using fastJSON;

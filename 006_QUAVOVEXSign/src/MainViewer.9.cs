@@ -10,7 +10,6 @@ using System.Xml;
 using DORLERIO.eForm.Viewer;
 using DORLERIO.eForm.NetUtility;
 using QUAVOVEX.Sign.Class;
-using QUAVOVEX.sign.CustomControl;
 using QUAVOVEX.Sign.Popup.Service;
 using QUAVOVEX.Sign.Dto;
 using System.Data;

@@ -429,7 +429,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -441,7 +441,7 @@ namespace QUAVOVEX.Sign
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
                             rowdata["요일"] = Class.Common.요일구하기(Convert.ToDateTime(visitDate));
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["의사"] = formInfo["의사"];
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
@@ -452,7 +452,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                         }
@@ -461,7 +461,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                         }
@@ -470,7 +470,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -480,7 +480,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -491,7 +491,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -501,7 +501,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -511,7 +511,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -521,7 +521,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -531,7 +531,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -564,7 +564,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -576,7 +576,7 @@ namespace QUAVOVEX.Sign
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
                             rowdata["요일"] = Class.Common.요일구하기(Convert.ToDateTime(visitDate));
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["의사"] = formInfo["의사"];
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
@@ -587,7 +587,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                         }
@@ -597,7 +597,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                         }
@@ -607,7 +607,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -618,7 +618,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -630,7 +630,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -641,7 +641,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -656,7 +656,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -667,7 +667,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -678,7 +678,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -718,7 +718,7 @@ namespace QUAVOVEX.Sign
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
                             rowdata["요일"] = Class.Common.요일구하기(Convert.ToDateTime(visitDate));
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["의사"] = formInfo["의사"];
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
@@ -731,7 +731,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -742,7 +742,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                         }
@@ -752,7 +752,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                         }
@@ -762,7 +762,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -773,7 +773,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -785,7 +785,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -796,7 +796,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -809,7 +809,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -820,7 +820,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -831,7 +831,7 @@ namespace QUAVOVEX.Sign
                             rowdata["patid"] = formInfo["ptno"].ToString();
                             rowdata["date"] = visitDate;
                             rowdata["타입"] = formInfo["tab"];
-                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], this.deptcode);
+                            rowdata["과명"] = Class.Common.CodeToName(rowdata["dept"], deptcode);
                             rowdata["성명"] = formInfo["ptname"];
                             rowdata["writer"] = formInfo["writer"];
                             rowdata["의사"] = formInfo["의사"];
@@ -878,7 +878,7 @@ namespace QUAVOVEX.Sign
                     }
                     if (serverSet == "cst30")
                     {
-                        string signCode = this.dic_서식.FirstOrDefault((KeyValuePair<string, string> x) => x.Value == formInfo["doc_name"].ToString()).Key;
+                        string signCode = dic_서식.FirstOrDefault((KeyValuePair<string, string> x) => x.Value == formInfo["doc_name"].ToString()).Key;
                         if (!CheckMergedConsentFormatPageCount(signCode))
                         {
                             resultString = "선택한 서식의 페이지 수가 맞지 않습니다.";
@@ -901,9 +901,9 @@ namespace QUAVOVEX.Sign
                         return result;
                     }
                     if (emrServer == "이원")
-                        resultString = Class.Global.Dao.AndSaveChartMaster(formInfo["tab"].ToString(), saveDate, this.dic_서식.FirstOrDefault((KeyValuePair<string, string> x) => x.Value == formInfo["doc_name"].ToString()).Key, formInfo["ptno"].ToString(), visitDate, imgstr.Count, filesPathArr, rowdata, savedData, imgstr, formInfo);
+                        resultString = Class.Global.Dao.AndSaveChartMaster(formInfo["tab"].ToString(), saveDate, dic_서식.FirstOrDefault((KeyValuePair<string, string> x) => x.Value == formInfo["doc_name"].ToString()).Key, formInfo["ptno"].ToString(), visitDate, imgstr.Count, filesPathArr, rowdata, savedData, imgstr, formInfo);
                     else
-                        resultString = Class.Global.Dao.AndSaveChartMaster(formInfo["tab"].ToString(), saveDate, this.dic_서식.FirstOrDefault((KeyValuePair<string, string> x) => x.Value == formInfo["doc_name"].ToString()).Key, formInfo["ptno"].ToString(), visitDate, imgstr.Count, filesPathArr, rowdata, savedData, imgstr, null);
+                        resultString = Class.Global.Dao.AndSaveChartMaster(formInfo["tab"].ToString(), saveDate, dic_서식.FirstOrDefault((KeyValuePair<string, string> x) => x.Value == formInfo["doc_name"].ToString()).Key, formInfo["ptno"].ToString(), visitDate, imgstr.Count, filesPathArr, rowdata, savedData, imgstr, null);
                     if (resultString != "성공")
                     {
                         result = saveDate.ToString("yyyy-MM-dd_HH-mm-ss");
@@ -1157,7 +1157,7 @@ namespace QUAVOVEX.Sign
                                                     string tempdoccode = shareFileName.Substring(shareFileName.LastIndexOf("JA"));
                                                     tempdoccode = tempdoccode.Substring(0, 5).Replace("_", "");
 
-                                                    string docTitle = this.dic_서식.FirstOrDefault(x => x.Key == tempdoccode.ToString()).Value;
+                                                    string docTitle = dic_서식.FirstOrDefault(x => x.Key == tempdoccode.ToString()).Value;
                                                     if (docTitle.Contains("스튜디오 동의서"))
                                                     {
                                                         targetDir = new DirectoryInfo("\\\\" + Class.Global.configData.dic_configData["TEMP_SHARE_SERVER_IP"] + "\\jaitsign\\" + docTitle + "\\" + sharePath + "\\");
@@ -1313,7 +1313,7 @@ namespace QUAVOVEX.Sign
                                                     string tempdoccode = shareFileName.Substring(shareFileName.LastIndexOf("JA"));
                                                     tempdoccode = tempdoccode.Substring(0, 5).Replace("_", "");
 
-                                                    string docTitle = this.dic_서식.FirstOrDefault(x => x.Key == tempdoccode.ToString()).Value;
+                                                    string docTitle = dic_서식.FirstOrDefault(x => x.Key == tempdoccode.ToString()).Value;
                                                     if (docTitle.Contains("스튜디오 동의서"))
                                                     {
                                                         shareDir = new DirectoryInfo("\\\\" + Class.Global.configData.dic_configData["TEMP_SHARE_SERVER_IP"] + "\\jaitsign\\" + docTitle + "\\" + sharePath + "\\");
@@ -1465,7 +1465,7 @@ namespace QUAVOVEX.Sign
                         if (formInfo.ContainsKey(key))
                         {
                             rowdata["sign_name"] = formInfo[key].ToString();
-                            rowdata["sign_code"] = this.dic_서식.FirstOrDefault((KeyValuePair<string, string> x) => x.Value == rowdata["sign_name"]).Key;
+                            rowdata["sign_code"] = dic_서식.FirstOrDefault((KeyValuePair<string, string> x) => x.Value == rowdata["sign_name"]).Key;
                         }
                         key = "ptname";
                         if (!rowdata.ContainsKey("성명") && formInfo.ContainsKey(key))
@@ -1548,7 +1548,7 @@ namespace QUAVOVEX.Sign
                                     string saveFileName = docRow[2].ToString();
                                     string dirPath = Path.GetDirectoryName(fileFullName);
                                     string docName = documents[docCnt].SelectSingleNode("//document").Attributes["name"].Value; // 양식이름
-                                    string docCode = this.dic_서식.FirstOrDefault((KeyValuePair<string, string> x) => x.Value == docName).Key;
+                                    string docCode = dic_서식.FirstOrDefault((KeyValuePair<string, string> x) => x.Value == docName).Key;
                                     string docVersion = documents[docCnt].SelectSingleNode("//document").Attributes["version"].Value; // 버전
                                     rowdata["sign_name"] = docName;
                                     rowdata["sign_code"] = docCode;
@@ -1644,7 +1644,7 @@ namespace QUAVOVEX.Sign
                             string tempdoccode = shareFileName.Substring(shareFileName.LastIndexOf("JA"));
                             tempdoccode = tempdoccode.Substring(0, 5).Replace("_", "");
 
-                            string docTitle = this.dic_서식.FirstOrDefault(x => x.Key == tempdoccode.ToString()).Value;
+                            string docTitle = dic_서식.FirstOrDefault(x => x.Key == tempdoccode.ToString()).Value;
                             if (docTitle.Contains("개인정보 수집 활용 동의서"))
                             {
                                 shareDir = new DirectoryInfo("\\\\" + Class.Global.configData.dic_configData["TEMP_SHARE_SERVER_IP"] + "\\jaitsign\\" + docTitle + "\\" + sharePath + "\\");

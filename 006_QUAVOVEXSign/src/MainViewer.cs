@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using DORLERIO.eForm.Viewer;
-using DORLERIO.eForm.Viewer.fnQryService;
 using QUAVOVEX.Sign.Class;
 using fastJSON;
 using Oracle.ManagedDataAccess.Client;
