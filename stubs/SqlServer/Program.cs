@@ -2,8 +2,9 @@
 // A small TDS server on 127.0.0.1 that answers what System.Data.SqlClient sends (TdsSession.cs) and
 // runs the SQL in one in-memory SQLite database: every schema that the schema script creates a
 // table or view in (CREATE TABLE PNX.X) is attached as its own database, so SCHEMA.TABLE works, and
-// the Oracle-flavoured functions of the EMR SQL (NVL, DECODE, TO_DATE, TO_CHAR) are SQLite functions.
-// The SQL text itself is run as it comes.
+// the Oracle-flavoured functions of the EMR SQL (NVL, DECODE, TO_DATE, TO_CHAR, DBMS_LOB.SUBSTR and
+// DBMS_LOB.GETLENGTH) are SQLite functions. The SQL text itself is run as it comes, but for the dot of
+// a package function (PackageFunctions).
 //
 //   SqlServer <port> <schema.sql> <seed.sql>
 //
@@ -87,7 +88,21 @@ namespace SqlServer
                 IsNull(a[0]) ? null
                 : a.Length < 2 ? Text(a[0])
                 : DateTime.Parse(Text(a[0]), CultureInfo.InvariantCulture).ToString(DateFormat(Text(a[1])), CultureInfo.InvariantCulture));
+
+            // DBMS_LOB.SUBSTR(lob, amount = 32767, offset = 1) and DBMS_LOB.GETLENGTH(lob), on text
+            db.CreateFunction("DBMS_LOB_SUBSTR", (object[] a) =>
+            {
+                if (IsNull(a[0])) return null;
+                string lob = Text(a[0]);
+                int amount = a.Length > 1 ? Convert.ToInt32(a[1]) : 32767, offset = a.Length > 2 ? Convert.ToInt32(a[2]) : 1;
+                return offset > lob.Length ? null : lob.Substring(offset - 1, Math.Min(amount, lob.Length - offset + 1));
+            });
+            db.CreateFunction<object, object>("DBMS_LOB_GETLENGTH", lob => IsNull(lob) ? null : (object)(long)Text(lob).Length);
         }
+
+        // SQLite names no function with a dot: DBMS_LOB.SUBSTR( is called as DBMS_LOB_SUBSTR(.
+        internal static string PackageFunctions(string sql) =>
+            Regex.Replace(sql, @"\b(DBMS_LOB)\.(\w+)\s*\(", "$1_$2(", RegexOptions.IgnoreCase);
 
         static string Text(object value) => Convert.ToString(value, CultureInfo.InvariantCulture);
 

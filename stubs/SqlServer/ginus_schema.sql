@@ -31,10 +31,13 @@ CREATE TABLE PNX.V_SIGN_OPS (HOSPITAL_NO TEXT, PT_NO TEXT, PT_NAME TEXT, BIRTH_Y
     DEPTCODE TEXT, WARDCODE TEXT, DRNAME TEXT, OPDATE TEXT, CONFIRMDATE TEXT, OPNAME TEXT, IPDOPD TEXT, FLAG TEXT, BI TEXT, DXNAME TEXT);
 
 -- Signed pages: one row a page, in the column order of Sql_ginus.데이터저장's INSERT ... VALUES.
--- FR_YMD/TO_YMD are the visit's span (admission to discharge), WRK_ID the writer's id.
+-- FR_YMD/TO_YMD are the visit's span (admission to discharge), WRK_ID the writer's id. WARDCODE, which
+-- the sign lists filter on, is a column that an INSERT without a column list passes over and the save
+-- does not fill (in Oracle an invisible column): here a generated one, always NULL.
 CREATE TABLE PNX.SIGN_DETAIL (HOSPITAL_NO TEXT, FORM_KND TEXT, WRK_YMD TEXT, PT_NO TEXT, DEPTCODE TEXT, WRK_YY TEXT,
     SEQ INTEGER, CONT TEXT, FORM_NAME TEXT, PT_NAME TEXT, CLINIC_TYPE TEXT, CLINIC_YMD TEXT,
-    WRK_USER TEXT, WRK_TMS TEXT, USE_YN TEXT, FR_YMD TEXT, TO_YMD TEXT, WRK_ID TEXT);
+    WRK_USER TEXT, WRK_TMS TEXT, USE_YN TEXT, FR_YMD TEXT, TO_YMD TEXT, WRK_ID TEXT,
+    WARDCODE TEXT GENERATED ALWAYS AS (NULL));
 
 -- Scanned-document master: the page sequence of a new signed form follows its highest SEQ_NO.
 CREATE TABLE PNX.MOSSCANM (HOS_ORG_NO TEXT, MED_FORM_TYP TEXT, PT_NO TEXT, SEQ_NO INTEGER);
