@@ -43,7 +43,7 @@ namespace QUAVOVEX.Sign
         private AxViewerCtrl _avc;
         private string pat_id = "";
         private string sign_name = "";
-        private string str_result = "";
+        internal string str_result = "";
         private Dictionary<string, string> autoset_currentdatalist = new Dictionary<string, string>();
         private AutoSetService _autoSetService;
         private Popup.drawing_popup _popupInstance;

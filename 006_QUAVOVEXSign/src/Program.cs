@@ -13,9 +13,20 @@ namespace QUAVOVEX.Sign
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
+            MainViewer main = Start(args);
+            if (main != null)
+                Application.Run(main);
+        }
+
+        /// <summary>
+        /// 설정(ini, 서버의 사이트 설정), 실행 인자, EMR DB 접속, Dao 후 메인 화면; 실행 인자가 잘못되면 null
+        /// </summary>
+        internal static MainViewer Start(string[] args)
+        {
             Config.IinitConfig();
-            if (Config.ArgsConfig(args) == "error")
-                return;
+            string result = Config.ArgsConfig(args);
+            if (result == "error")
+                return null;
 
             // EMR DB 접속 불가 → DEMO
             Global.emr_db_com = new MssqlCommon();
@@ -24,8 +35,9 @@ namespace QUAVOVEX.Sign
 
             Global.Dao = new Dao.Dao();
             Global.Dao.init();
+            SignCodeService.LoadSignDataFromFile();
 
-            Application.Run(new MainViewer());
+            return new MainViewer { str_result = result };
         }
     }
 }

@@ -560,7 +560,7 @@ namespace QUAVOVEX.Sign.Class
                 }
                 else
                 {
-                    if (args.Length == 1 && !args.Contains("|"))
+                    if (args.Length == 1 && !args[0].Contains("|"))
                     {
                         if (args.Contains("AutoUpdate") || args.Contains("OcrReturnUpdate"))
                         {

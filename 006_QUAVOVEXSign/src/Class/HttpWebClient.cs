@@ -199,7 +199,8 @@ namespace QUAVOVEX.Sign.Class
                     await client.StartDownload();
                     File.SetLastWriteTime(filestr, i_Time);
 
-                    File.Copy(filestr, Application.StartupPath + "\\OcrReturnUpdate.exe", true);
+                    if (type.Contains("AutoUpdate"))
+                        File.Copy(filestr, Application.StartupPath + "\\OcrReturnUpdate.exe", true);
 
                     if (type.Contains("AutoUpdate") && File.Exists(filestr) && Global.configData.dic_configData["TEST_EMR_SERVER"] == "중외")
                     {
@@ -241,7 +242,8 @@ namespace QUAVOVEX.Sign.Class
                             await client2.StartDownload();
                             File.SetLastWriteTime(filestr, i_Time);
 
-                            File.Copy(filestr, Application.StartupPath + "\\OcrReturnUpdate.exe", true);
+                            if (type.Contains("AutoUpdate"))
+                                File.Copy(filestr, Application.StartupPath + "\\OcrReturnUpdate.exe", true);
 
                             if (type.Contains("AutoUpdate") && File.Exists(filestr) && Global.configData.dic_configData["TEST_EMR_SERVER"] == "중외")
                             {
