@@ -3,8 +3,9 @@
 # the EMR database (stubs/SqlServer, 1433), the e-form server (stubs/eFormServer, 8090) and the
 # update / site-config server (python3 http.server, 8088, as update_quavovex_sign.txt says) serving
 # stubs/UpdateServer plus config/1 (ini USER=1): stubs/UpdateServer/site_config.txt encrypted by
-# 006's own Crypttxt. The stand-ins stop when the program ends.
+# 006's own Crypttxt, and 001's AutoUpdate.exe. The stand-ins stop when the program ends.
 # Usage, after dotnet build EnterpriseApplications.sln: 006_QUAVOVEXSign/start.sh [launch arguments]
+# START=AutoUpdate starts 001 instead, with the request: START=AutoUpdate 006_QUAVOVEXSign/start.sh [request]
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
 out=$root/006_QUAVOVEXSign/bin/Debug/net48
@@ -12,7 +13,7 @@ srv=$(mktemp -d)
 pids=()
 trap 'kill "${pids[@]}" 2>/dev/null; rm -rf "$srv"' EXIT
 
-cp -r "$root/stubs/UpdateServer/config" "$srv/"
+cp -r "$root/stubs/UpdateServer/config" "$root/stubs/UpdateServer/update_version" "$root/001_AutoUpdate/bin/Debug/net48/AutoUpdate.exe" "$srv/"
 csharp -e "var t = System.Reflection.Assembly.LoadFrom(\"$out/QUAVOVEX.Sign.exe\").GetType(\"QUAVOVEX.Sign.Class.Crypttxt\");
   System.IO.File.WriteAllText(\"$srv/config/1\", (string)t.GetMethod(\"DESCrypt\").Invoke(System.Activator.CreateInstance(t),
   new object[] { System.IO.File.ReadAllText(\"$root/stubs/UpdateServer/site_config.txt\") }));"
@@ -30,4 +31,11 @@ done
 cd "$out"
 mkdir -p 'C:/Program Files (x86)/QUAVOVEX/QUAVOVEX.Sign'
 cp update_quavovex_sign.txt 'C:\Program Files (x86)\QUAVOVEX\QUAVOVEX.Sign\update_quavovex_sign.txt'
-MONO_IOMAP=all xvfb-run -a mono QUAVOVEX.Sign.exe "$@"
+if [ "${START:-}" = AutoUpdate ]; then
+  # 001 beside the program: it updates QUAVOVEX.Sign.exe from update_version/, launches it and ends;
+  # the display and the stand-ins stay until the launched program ends
+  cp "$root"/001_AutoUpdate/bin/Debug/net48/AutoUpdate.exe* .
+  MONO_IOMAP=all xvfb-run -a sh -c 'mono AutoUpdate.exe "$@" && sleep 2 && while pgrep -f "$PWD/QUAVOVEX.Sign.exe" >/dev/null; do sleep 1; done' sh "$@"
+else
+  MONO_IOMAP=all xvfb-run -a mono QUAVOVEX.Sign.exe "$@"
+fi

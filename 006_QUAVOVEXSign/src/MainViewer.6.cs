@@ -134,9 +134,8 @@ namespace QUAVOVEX.Sign
                     time = DateTime.Now - time1;
 
                     // TimeSpan.Minutes is the minutes component, so this branch runs once more
-                    // than two whole minutes have passed. Before that, the else branch sleeps a
-                    // minute per pass. The loop leaves only through the break in the else branch
-                    // or an exception.
+                    // than two whole minutes have passed. Each pass sleeps a minute; the loop
+                    // leaves after five whole minutes or through an exception.
                     if (time.Minutes > 2)
                     {
                         if (Global.configData.dic_configData["TEST_EMR_SERVER"] == "중외")
@@ -194,13 +193,11 @@ namespace QUAVOVEX.Sign
                                 File.Copy(sss, sss4, true);
                         }
                     }
-                    else
-                    {
-                        if (time.Minutes > 5)
-                            break;
 
-                        Thread.Sleep(1000 * 60);
-                    }
+                    if (time.Minutes > 5)
+                        break;
+
+                    Thread.Sleep(1000 * 60);
 
                 }
             }

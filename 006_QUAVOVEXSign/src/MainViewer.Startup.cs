@@ -112,6 +112,7 @@ namespace QUAVOVEX.Sign
             WebServiceSwitch();
 
             noti.Visible = true;
+            backgroundWorker1.RunWorkerAsync();
             btn_search_Click(this, EventArgs.Empty);
         }
 

@@ -148,7 +148,7 @@ namespace QUAVOVEX.Sign.Class
                         Global.configData.dic_configData["SERVER_SET|SERVER_IP_2"] = data[1].Split('=')[1];
                     }
 
-                    Stream data2 = webClient.OpenRead(url);
+                    webClient.OpenRead(url).Close();
                 }
                 catch(Exception e)
                 {
