@@ -411,11 +411,14 @@ namespace QUAVOVEX.Sign
         }
 
         /// <summary>
-        /// The monitor of the dual viewer is a run option of the e-form viewer control; the viewer
-        /// stand-in (stubs/DORLERIO.eForm.Viewer) takes none.
+        /// Hands the viewer control its run options from the config: the monitor of the dual viewer,
+        /// the zoom (a Global.dic_zoom value) and the last pen it reported (Config.SetLastPen).
         /// </summary>
         private void SetViewerRunOption(string dualMonitorIndex)
         {
+            axViewerCtrl1.SetRunOption("DUAL_MONITOR_INDEX", dualMonitorIndex);
+            axViewerCtrl1.SetRunOption("ZOOMRATE", Global.configData.dic_configData["ZOOMRATE"]);
+            axViewerCtrl1.SetRunOption("LAST_PEN_DRAWING", Global.configData.dic_configData["LAST_PEN_DRAWING"]);
         }
 
         /// <summary>

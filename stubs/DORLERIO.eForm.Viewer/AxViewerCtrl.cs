@@ -5,7 +5,8 @@
 // that file's <document> (a temp save written from GetTempSaveForm). Pages: the form's
 // page-count attribute, else its document's, else 1. SaveImageFile writes <name>_<n>.jpg per page
 // (n from 0), a white page naming the form and the page. CheckRequiredInput is false while a
-// parameter marked required='true' is empty.
+// parameter marked required='true' is empty. Run options (the host's settings: dual-viewer monitor,
+// zoom, pen) are kept as given.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -30,6 +31,12 @@ namespace DORLERIO.eForm.Viewer
         List<XElement> forms = new List<XElement>();
         int current = -1;
         XElement document;
+        public readonly Dictionary<string, string> RunOptions = new Dictionary<string, string>();
+
+        public void SetRunOption(string name, string value)
+        {
+            RunOptions[name] = value;
+        }
 
         public void OpenFos(string fosXml)
         {
@@ -148,7 +155,9 @@ namespace DORLERIO.eForm.Viewer
                         page.SetResolution(dpi, dpi);
                         g.Clear(Color.White);
                         g.DrawString((string)document.Attribute("name") + "\r\n" + (n + 1) + " / " + pages, font, Brushes.Black, dpi / 2, dpi / 2);
-                        page.Save(Path.Combine(directory, name + "_" + n + ".jpg"), jpeg, encoderParameters);
+                        // through a FileStream: libgdiplus opens a path itself, past MONO_IOMAP's mapping of the host's \ paths
+                        using (FileStream file = File.Create(Path.Combine(directory, name + "_" + n + ".jpg")))
+                            page.Save(file, jpeg, encoderParameters);
                     }
                 }
             }
