@@ -374,7 +374,8 @@ namespace QUAVOVEX.Sign
                                             }
                                             else
                                             {
-                                                (imgstr[i2.ToString()] as Image).Save(Application.StartupPath + "\\temp\\" + quavovex_folder + "_" + i2.ToString() + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
+                                                // GDI+ 는 경로의 \ 를 MONO_IOMAP 대로 바꾸지 않음: 운영체제의 구분자로
+                                                (imgstr[i2.ToString()] as Image).Save(Path.Combine(Application.StartupPath, "temp", quavovex_folder + "_" + i2.ToString() + ".jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
                                                 File.Copy(Application.StartupPath + "\\temp\\" + quavovex_folder + "_" + i2.ToString() + ".jpg", rtdata + quavovex_folder + "_" + i2.ToString() + ".jpg");
                                                 File.Delete(Application.StartupPath + "\\temp\\" + quavovex_folder + "_" + i2.ToString() + ".jpg");
                                             }

@@ -1298,7 +1298,8 @@ namespace QUAVOVEX.Sign
                                                         patientDir.Create();
                                                     }
                                                 }
-                                                (imgstr[imageIndex.ToString()] as Image).Save(Application.StartupPath + "\\temp\\" + fileName + "_" + imageIndex.ToString() + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
+                                                // GDI+ 는 경로의 \ 를 MONO_IOMAP 대로 바꾸지 않음: 운영체제의 구분자로
+                                                (imgstr[imageIndex.ToString()] as Image).Save(Path.Combine(Application.StartupPath, "temp", fileName + "_" + imageIndex.ToString() + ".jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
                                                 fileFullName = serverPath + fileName + "_" + imageIndex.ToString() + ".jpg";
                                                 File.Copy(Application.StartupPath + "\\temp\\" + fileName + "_" + imageIndex.ToString() + ".jpg", fileFullName);
                                                 if (serverSet == "cst105")
@@ -1422,7 +1423,9 @@ namespace QUAVOVEX.Sign
                                 File.Move(plainPath, paddedPath);
                                 if (!new FileInfo(paddedPath).Exists)
                                     File.Move(plainPath, paddedPath);
-                                fileFullName = paddedPath;
+                                // 서식 파일(.jaitcomp)과 녹음은 첫 장 옆에 (목록의 경로, 엠에스·test 와 같이)
+                                if (rowIndex == 0)
+                                    fileFullName = paddedPath;
                             }
                             if (!new FileInfo(fileFullName).Exists)
                             {

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using DORLERIO.eForm.NetUtility.Controller;
 using DORLERIO.eForm.NetUtility.Dto;
+using DORLERIO.eForm.NetUtility.RemoteAccess;
 using DORLERIO.eForm.Viewer;
 using QUAVOVEX.Sign.Class;
 using QUAVOVEX.Sign.Dto;
@@ -90,7 +93,14 @@ namespace QUAVOVEX.Sign
             if (!Global.DBconfirm)
                 new DemoData().set_demodata(m_dgv_out, m_dgv_in, m_dgv_emergency);
 
-            treeView1.TreeBindData2(treeData, Global.configData.dic_configData["SERVER_SET|USER"], tree_ori, dic_서식);
+            // the form tree: all categories and forms of the e-form server (repositoryServerURL as Config.IinitConfig
+            // saved it); without an answer (null) TreeBindData2 shows its copy in doc_list
+            string error;
+            RemoteMethodUtility.SetServerApplicationUrl(ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings["repositoryServerURL"].Value, "", "");
+            treeData = new CategoryController().GetListAllCategoryAndForm(new CategoryDto(), out error);
+            if (error != "")
+                Logger.GetInstance().Log(LoggerLevel.Error, "GetListAllCategoryAndForm - " + error);
+            treeData = treeView1.TreeBindData2(treeData, Global.configData.dic_configData["SERVER_SET|USER"], tree_ori, dic_서식) ?? new List<CategoryItemDto>();
 
             Config.LoadConfig(tc_patlist, dgv_out, dgv_in, dgv_emergency, treeView1);
             if (Global.configData.dic_configData["CLIENT_SET|WIDTH"] != "")
@@ -307,6 +317,9 @@ namespace QUAVOVEX.Sign
                     dt.Rows.Add(r);
                 }
             }
+            // the patient of the first row is the current one, as .NET's grid makes it (Mono's does not)
+            if (dgv.CurrentCell == null && dgv.Rows.Count > 0)
+                dgv.CurrentCell = dgv.Rows[0].Cells[0];
             Common.TableColumnRowWidth_AutoSize(dgv);
         }
 

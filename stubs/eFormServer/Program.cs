@@ -1,5 +1,6 @@
 // Stand-in for the e-form repository server that 002_DORLERIOeFormNetUtility talks to (an outside server).
 // HTTP on 127.0.0.1:<port>, the routes 002 builds; what is posted is kept in memory, seeded from data.json.
+// Every route but the form list (category/getList/allCategoryAndForm) answers 403 without a session.
 // Usage: mono eFormServer.exe <port> [data.json]
 using System;
 using System.Collections.Generic;
@@ -53,7 +54,8 @@ namespace eFormServer
                 string session = Regex.Match(ctx.Request.Headers["Cookie"] ?? "", @"EFORMSESSION=(\w+)").Groups[1].Value;
                 if (path == "auth/login")
                     body = Login(ctx.Response, form["userId"], form["password"]);
-                else if (!sessions.TryGetValue(session, out string user))
+                // the form list is open to the viewer, which keeps no session (QUAVOVEX.Sign's form tree)
+                else if (!sessions.TryGetValue(session, out string user) && path != "category/getList/allCategoryAndForm")
                 {
                     status = 403;
                     body = "";

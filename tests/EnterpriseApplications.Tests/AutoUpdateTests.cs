@@ -3,7 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using AutoUpdate;
+using QUAVOVEX.Sign.Class;
 using Xunit;
 
 namespace EnterpriseApplications.Tests
@@ -108,9 +110,34 @@ namespace EnterpriseApplications.Tests
         }
 
         [Fact]
+        public void RequestIsForwardedToTheRunningProgramsService()
+        {
+            using (var app = new SignApp(eForm: true))
+            {
+                // the running program's window, whose thread the service hands the request to, and its service
+                IntPtr window = SignServiceTests.Start(app).Handle;
+                // what 001 sees as the running program: a process of that name
+                File.Copy("/bin/sleep", Path.Combine(app.Dir, "QUAVOVEX.Sign"));
+                using (Process running = Process.Start(new ProcessStartInfo(Path.Combine(app.Dir, "QUAVOVEX.Sign"), "60") { UseShellExecute = false }))
+                {
+                    Run(app, "AutoUpdate", "nurse1|IM||D001|00000002|20240503|O|F102");
+                    running.Kill();
+                }
+                var config = Global.configData.dic_configData;
+                for (int i = 0; i < 100 && config["pat_id"] != "00000002"; i++, Thread.Sleep(100))
+                    Application.DoEvents();
+                Assert.Equal(("nurse1", "00000002", "20240503", "F102"), (config["login_user_id"], config["pat_id"], config["pat_type_date"], config["chart_code"]));
+                // forwarded instead of updated
+                Assert.False(File.Exists(Path.Combine(app.Dir, "QUAVOVEX.Sign.exe.update.lock")));
+            }
+        }
+
+        [Fact]
         public void ForwardWithNothingListeningGivesTheRefusedConnectionMessage()
         {
-            // the log goes beside the install folder's exe
+            // the service of an earlier start closes in the background; the log goes beside the install folder's exe
+            for (int i = 0; i < 100 && SignServiceTests.Listening(); i++)
+                Thread.Sleep(100);
             using (new SignApp(emr: false))
                 Assert.Equal("같은 PC의 동의서 실행 요청 수신 기능에 연결할 수 없습니다. (연결 거부, 10061)", new ExeDataSend(Request).ErrorMessage);
         }

@@ -11,6 +11,7 @@ using System.Threading;
 using System.Windows.Forms;
 using QUAVOVEX.Sign;
 using QUAVOVEX.Sign.Class;
+using Xunit;
 
 namespace EnterpriseApplications.Tests
 {
@@ -108,10 +109,14 @@ namespace EnterpriseApplications.Tests
                 codes.Clear();
             MainViewer.treeData.Clear();
             MainViewer.bottomlist.Clear();
+            MainViewer.androidBottomlist.Clear();
             // paths 006 keeps from the first start folder of the process
             Config.configPath = Application.StartupPath + @"\" + Config.configFileName;
             typeof(SignCodeService).GetField("_signDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Application.StartupPath + @"\signcodes.xml");
             typeof(Logger).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // the window of an earlier start left WinForms' context on this thread, whose loop does not
+            // run while Config.IinitConfig waits for the site config download to go on
+            SynchronizationContext.SetSynchronizationContext(null);
 
             var start = typeof(MainViewer).Assembly.GetType("QUAVOVEX.Sign.Program").GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Static);
             return (MainViewer)start.Invoke(null, new object[] { args });
@@ -178,5 +183,15 @@ namespace EnterpriseApplications.Tests
             mono_runtime_set_main_args(mainArgs.Length, mainArgs);
             Sh("rm -rf \"" + Dir + "\" \"" + UpdateDir + "\"").WaitForExit();
         }
+    }
+
+    /// <summary>
+    /// The 006 tests run one after another and apart from all others: 006 keeps process-wide statics,
+    /// among them 002's RemoteMethodUtility (server URL and session), which each start points at its
+    /// own e-form server while EFormClientTests use it too.
+    /// </summary>
+    [CollectionDefinition("QUAVOVEX.Sign", DisableParallelization = true)]
+    public class SignCollection
+    {
     }
 }

@@ -356,6 +356,7 @@ namespace EnterpriseApplications.Tests
                 Assert.IsType<SeparateFormat>(tool);
                 Click(main, "btn_cynevo_extract");
                 Assert.Same(tool, Open("SeparateFormat"));
+                tool.Close();
             }
         }
 

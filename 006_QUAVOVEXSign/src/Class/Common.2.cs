@@ -1850,6 +1850,9 @@ namespace QUAVOVEX.Sign.Class
             get
             {
                 string source = string.Empty;
+                // ini [SERVER_SET] IP_PRIVATE: 이 PC 의 주소 지정
+                if (Global.configData.dic_configData.TryGetValue("IP_PRIVATE", out source) && source != "")
+                    return source;
                 try
                 {
                     using (System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, 0))

@@ -90,6 +90,8 @@ namespace QUAVOVEX.Sign.Class
                 {
                     WritePrivateProfileString("SERVER_SET", "HOSPITAL_NO", "", configPath);
                 }
+                GetPrivateProfileString("SERVER_SET", "IP_PRIVATE", "", temp, 1024, configPath);
+                Global.configData.dic_configData["IP_PRIVATE"] = temp.ToString();
                 GetPrivateProfileString("CLIENT_SET", "WIDTH", "", temp, 1024, configPath);
                 Global.configData.dic_configData["CLIENT_SET|WIDTH"] = temp.ToString();
                 if (temp.ToString() == "") { WritePrivateProfileString("CLIENT_SET", "WIDTH", "1500", configPath); }

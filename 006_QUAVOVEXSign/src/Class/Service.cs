@@ -360,7 +360,7 @@ namespace QUAVOVEX.Sign.Class
                     
                 var returnobj = new Dictionary<string, object> { };
 
-                if (req_json.Count == 0 || req_json == null)
+                if (req_json == null || req_json.Count == 0)
                 {
                     outstr = new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 초기데이터 실패 - 데이터null")));
                     return outstr;
@@ -496,7 +496,7 @@ namespace QUAVOVEX.Sign.Class
                     if (item["DEPT"].ToString() != deptcode && deptcode != "" && deptcode != "전체")
                         continue;
 
-                    if (!item["서식명"].ToString().Contains(docname) && docname != "" && docname != "전체")
+                    if (docname != "" && docname != "전체" && !item["서식명"].ToString().Contains(docname))
                         continue;
 
                     DtClone.ImportRow(item);
@@ -815,7 +815,7 @@ namespace QUAVOVEX.Sign.Class
                 DataTable dt = null;
                 string result = "";
                 var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
-                if (aaa.Count == 0 || aaa == null)
+                if (aaa == null || aaa.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
                 var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["formInfo"]);
                 var img = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["imgstr"]);
@@ -855,7 +855,7 @@ namespace QUAVOVEX.Sign.Class
                 string result = "";
                 var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
                 var returnobj = new Dictionary<string, object> { };
-                if (aaa.Count == 0 || aaa == null)
+                if (aaa == null || aaa.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
                 var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["formInfo"]);
                 var img = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["imgstr"]);
@@ -892,7 +892,7 @@ namespace QUAVOVEX.Sign.Class
                 var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
                 Dictionary<string, object> returnobj_formInfo;
                 var returnobj = new Dictionary<string, object> { };
-                if (aaa.Count == 0 || aaa == null)
+                if (aaa == null || aaa.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
                 returnobj_formInfo = (Dictionary<string, object>)(global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["formInfo"]))["map"];
 
@@ -920,7 +920,7 @@ namespace QUAVOVEX.Sign.Class
                 var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
                 Dictionary<string, object> returnobj_formInfo;
                 var returnobj = new Dictionary<string, object> { };
-                if (aaa.Count == 0 || aaa == null)
+                if (aaa == null || aaa.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
                 returnobj_formInfo = (Dictionary<string, object>)(global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["formInfo"]))["map"];
 
@@ -950,7 +950,7 @@ namespace QUAVOVEX.Sign.Class
                 var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
                 Dictionary<string, object> returnobj_formInfo;
                 var returnobj = new Dictionary<string, object> { };
-                if (aaa.Count == 0 || aaa == null)
+                if (aaa == null || aaa.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
                 returnobj_formInfo = (Dictionary<string, object>)(global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["formInfo"]))["map"];
 
@@ -979,7 +979,7 @@ namespace QUAVOVEX.Sign.Class
                 DataTable dt = null;
                 string result = "";
                 var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
-                if (aaa.Count == 0 || aaa == null)
+                if (aaa == null || aaa.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
                 var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["formInfo"]);
                 var img = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["imgstr"]);
@@ -1017,7 +1017,7 @@ namespace QUAVOVEX.Sign.Class
                 string result = "성공";
                 var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
 
-                if (aaa.Count == 0 || aaa == null)
+                if (aaa == null || aaa.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
 
                 var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["formInfo"]);

@@ -154,6 +154,11 @@ namespace QUAVOVEX.Sign.Class
                     httpbind.UseDefaultWebProxy = true;
 
                     var endpoint = host.AddServiceEndpoint(typeof(IService), httpbind, "");
+                    if (Type.GetType("Mono.Runtime") != null)
+                    {
+                        httpbind.ContentTypeMapper = new WrappedJsonWebHttpBehavior.RawContentTypeMapper();
+                        endpoint.Behaviors.Add(new WrappedJsonWebHttpBehavior());
+                    }
                     var throttleBehavior = new ServiceThrottlingBehavior { MaxConcurrentCalls = 500, MaxConcurrentInstances = int.MaxValue, MaxConcurrentSessions = 500 };
 
                     var thisThrottleBehavior = host.Description.Behaviors.Find<ServiceThrottlingBehavior>();
