@@ -933,6 +933,8 @@ namespace QUAVOVEX.Sign
                 if (!printmodelist.Contains(serverSet) && savedData.Tables[1].Rows.Count == 0)
                 {
                     resultString = "저장처리 중에 오류발생 - 매개값없거나 연결불안정";
+                    if (isPcMode)
+                        MessageBox.Show(resultString);
                     result = saveDate.ToString("yyyy-MM-dd_HH-mm-ss");
                 }
                 else
@@ -1453,6 +1455,7 @@ namespace QUAVOVEX.Sign
 
                     }
                     Class.Logger.GetInstance().Log(Class.LoggerLevel.Debug, "== 서식 처리 ==");
+                    resultString = "성공";   // rows and pages saved (the tablet's save has it from AndSaveChartMaster)
                     string formXml = "";
                     StringBuilder rowdataText = null;
                     string formVersion = "";

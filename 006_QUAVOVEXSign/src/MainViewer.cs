@@ -170,6 +170,10 @@ namespace QUAVOVEX.Sign
                 }
                 Logger.GetInstance().Log(LoggerLevel.Debug, "saveImage: " + str_current_forms + " " + saveResult);
                 Logger.GetInstance().Log(LoggerLevel.Debug, "== 서식 저장 종료 ==");
+                // Only a save that reached the EMR clears the window or opens the chain's next form. A
+                // failed one, its message shown, leaves the signed form and the patient for another try.
+                if (QUAVOVEX.Sign.Class.Global.DBconfirm && (str_current_forms == null || !str_current_forms.Contains("성공")))
+                    return;
                 if (autoset_currentdatalist.Count == 1)
                 {
                     // Sequence is zero-based, so with 3 forms the last one is sequence 2. Only
@@ -237,8 +241,7 @@ namespace QUAVOVEX.Sign
                 }
                 else
                 {
-                    // With no auto-set entry, or more than one, each save is treated as complete
-                    // and everything is reset at once.
+                    // With no auto-set entry, or more than one, everything is reset at once.
                     sign_name = "";
                     treeView1.SelectedNode = null;
                     form.ReInitializeViewer();

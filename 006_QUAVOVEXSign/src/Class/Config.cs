@@ -53,6 +53,7 @@ namespace QUAVOVEX.Sign.Class
             Global.configData.dic_configData.Add("POPUPVIEW_WIDTH", "");
             Global.configData.dic_configData.Add("POPUPVIEW_HEIGHT", "");
             Global.configData.dic_configData.Add("AUTOEXE", "false");
+            Global.configData.dic_configData.Add("기록수정가능여부", "false");   // read by the save before any record edit sets it
             Global.dic_zoom.Add("창 너비에 맞춤", "pagewidth");
             Global.dic_zoom.Add("창 크기에 맞춤", "wholepage");
             Global.dic_zoom.Add("50%", "50");
