@@ -139,6 +139,7 @@ namespace QUAVOVEX.Sign
                 MessageBox.Show("임시공유 조회실패 - \r\n" + result);
                 return null;
             }
+            Directory.CreateDirectory(Application.StartupPath + "\\temp");   // as the temp save and the save make it before they write there
             string path_str = Application.StartupPath + "\\temp\\" + DateTime.Now.ToString("yyyyMMddhhmmss") + "_tempshare";
             string[] rowdataQ = null;
             using (Crypttxt crypt = new Crypttxt())
@@ -364,7 +365,7 @@ namespace QUAVOVEX.Sign
             using (Crypttxt crypt = new Crypttxt())
             {
                 string[] rowdataQ = crypt.DESDeCrypt(File.ReadAllText(dgv_doc_temp_save.SelectedCells[0].OwningRow.Cells["파일위치"].Value.ToString())).Split(new string[] { "\"/rowdata" }, StringSplitOptions.None);
-                string rowdata = rowdataQ[0];
+                string rowdata = rowdataQ[0] + "\"";   // the split on "/rowdata takes the last value's closing quote
                 string form_data = rowdataQ[1];
 
 

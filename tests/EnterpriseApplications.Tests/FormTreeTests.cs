@@ -25,14 +25,14 @@ namespace EnterpriseApplications.Tests
         static T Get<T>(MainViewer main, string name) =>
             (T)typeof(MainViewer).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
 
-        static void Call(MainViewer main, string handler, params object[] args) =>
+        internal static void Call(MainViewer main, string handler, params object[] args) =>
             typeof(MainViewer).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, args);
 
         // each node as "name" or "name[tag]", its children after a colon
         static string Shape(TreeNodeCollection nodes) =>
             string.Join(" ", nodes.Cast<TreeNode>().Select(n => n.Text + (n.Level > 0 ? "[" + n.Tag + "]" : "") + (n.Nodes.Count > 0 ? ":(" + Shape(n.Nodes) + ")" : "")));
 
-        static void NodeClick(MainViewer main, TreeNode node, MouseButtons button = MouseButtons.Left) =>
+        internal static void NodeClick(MainViewer main, TreeNode node, MouseButtons button = MouseButtons.Left) =>
             Call(main, "treeView1_NodeMouseClick", Get<TreeView>(main, "treeView1"), new TreeNodeMouseClickEventArgs(node, button, 1, 0, 0));
 
         static void MenuClick(MainViewer main, TreeNode node, string item)
@@ -42,7 +42,7 @@ namespace EnterpriseApplications.Tests
             Call(main, "contexMenu_ItemClicked", cms, new ToolStripItemClickedEventArgs(cms.Items.Cast<ToolStripItem>().Single(i => i.Text == item)));
         }
 
-        static TreeNode Form(MainViewer main, string name) => Get<TreeView>(main, "treeView1").Nodes.Find(name, true).Last();
+        internal static TreeNode Form(MainViewer main, string name) => Get<TreeView>(main, "treeView1").Nodes.Find(name, true).Last();
 
         // the message boxes shown while act runs, each answered OK from a timer their modal loop runs
         static List<string> Messages(Action act)
@@ -65,7 +65,7 @@ namespace EnterpriseApplications.Tests
         }
 
         // what the viewer stand-in was opened with
-        static XDocument Fos(MainViewer main) =>
+        internal static XDocument Fos(MainViewer main) =>
             (XDocument)typeof(AxViewerCtrl).GetField("fos", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Get<AxViewerCtrl>(main, "axViewerCtrl1"));
 
         static string Ini(SignApp app) => File.ReadAllText(Path.Combine(app.Dir, "config_favorite.ini"));

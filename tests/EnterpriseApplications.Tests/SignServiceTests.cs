@@ -94,7 +94,7 @@ namespace EnterpriseApplications.Tests
         // the answer {"result" : "…"} of RturnStrJson
         static string Result(string answer) => answer.Substring("{\"result\" : \"".Length, answer.Length - "{\"result\" : \"\"}".Length);
 
-        static string Decrypt(string text)
+        internal static string Decrypt(string text)
         {
             Type crypt = typeof(Global).Assembly.GetType("QUAVOVEX.Sign.Class.Crypttxt");
             return (string)crypt.GetMethod("DESDeCrypt").Invoke(Activator.CreateInstance(crypt), new object[] { text });

@@ -22,10 +22,10 @@ namespace EnterpriseApplications.Tests
     {
         const string Launch = "doctor1|IM||D001|00000001|2024-05-02|O|F101";
 
-        static T Get<T>(MainViewer main, string field) =>
+        internal static T Get<T>(MainViewer main, string field) =>
             (T)typeof(MainViewer).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
 
-        static void Click(MainViewer main, string button) => Get<Button>(main, button).PerformClick();
+        internal static void Click(MainViewer main, string button) => Get<Button>(main, button).PerformClick();
 
         // raises an event of a control or component the way its own input does (its protected On… method)
         static void Raise(object target, string method, EventArgs e) =>
@@ -72,7 +72,7 @@ namespace EnterpriseApplications.Tests
         /// Answers, from a timer of this thread (which their modal loops run), each modal dialog that
         /// shows: a message box is noted in Messages and closed with OK, any other goes to answer.
         /// </summary>
-        sealed class Dialogs : IDisposable
+        internal sealed class Dialogs : IDisposable
         {
             public readonly List<string> Messages = new List<string>();
             readonly Timer timer = new Timer { Interval = 50 };
@@ -99,7 +99,7 @@ namespace EnterpriseApplications.Tests
             public void Dispose() => timer.Dispose();
         }
 
-        static void Ok(Form dialog) => All(dialog).OfType<Button>().Single(b => b.Text == "확인").PerformClick();
+        internal static void Ok(Form dialog) => All(dialog).OfType<Button>().Single(b => b.Text == "확인").PerformClick();
 
         // the auto-set dialog: its title and form order
         static Action<Form> AutoSet(string title, string order) => dialog =>
