@@ -42,6 +42,8 @@ namespace EnterpriseApplications.Tests
                 process.Kill();
             process.WaitForExit();
             process.Dispose();
+            // the connections the pool keeps to it died with it: a later server may get its port
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
         }
     }
 }

@@ -43,6 +43,11 @@ namespace EnterpriseApplications.Tests
         readonly string[] mainArgs = Environment.GetCommandLineArgs();
         readonly string currentDirectory = Environment.CurrentDirectory;
 
+        // Each start's AutoUpdate worker (MainViewer.6.cs) sleeps some six minutes on a pool thread: the starts of
+        // one test run park dozens of them, and a pool that grows slowly past its minimum keeps the next start's
+        // service waiting for a thread.
+        static SignApp() => ThreadPool.SetMinThreads(200, 200);
+
         public SignApp(bool emr = true, bool eForm = false)
         {
             UpdateDir = Dir + "-update";
@@ -170,6 +175,8 @@ namespace EnterpriseApplications.Tests
         static void Close()
         {
             try { MainViewer.webservice?.WcfWebService_Stop(); } catch (Exception) { }
+            // the connections this process keeps to that service are closed with it: a request on one would fail
+            ServicePointManager.FindServicePoint(new Uri("http://127.0.0.1/")).CloseConnectionGroup("");
             Global.mainform?.Dispose();
         }
 
