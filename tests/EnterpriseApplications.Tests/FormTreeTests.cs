@@ -10,6 +10,7 @@ using DORLERIO.eForm.Viewer;
 using QUAVOVEX.Sign;
 using QUAVOVEX.Sign.Class;
 using Xunit;
+using static EnterpriseApplications.Tests.SignWindowTests;
 
 namespace EnterpriseApplications.Tests
 {
@@ -21,9 +22,6 @@ namespace EnterpriseApplications.Tests
     public class FormTreeTests
     {
         static string Launch(string formCode = "F101") => "doctor1|IM||D001|00000001|" + DateTime.Now.ToString("yyyyMMdd") + "|O|" + formCode;
-
-        static T Get<T>(MainViewer main, string name) =>
-            (T)typeof(MainViewer).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
 
         internal static void Call(MainViewer main, string handler, params object[] args) =>
             typeof(MainViewer).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, args);
@@ -47,21 +45,11 @@ namespace EnterpriseApplications.Tests
         // the message boxes shown while act runs, each answered OK from a timer their modal loop runs
         static List<string> Messages(Action act)
         {
-            var messages = new List<string>();
-            using (var timer = new Timer { Interval = 50 })
+            using (var dialogs = new Dialogs())
             {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        messages.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-                        box.DialogResult = DialogResult.OK;
-                    }
-                };
-                timer.Start();
                 act();
+                return dialogs.Messages;
             }
-            return messages;
         }
 
         // what the viewer stand-in was opened with

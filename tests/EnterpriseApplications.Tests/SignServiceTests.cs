@@ -68,9 +68,6 @@ namespace EnterpriseApplications.Tests
             }
         }
 
-        static T Field<T>(MainViewer main, string name) =>
-            (T)typeof(MainViewer).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
-
         static string Get(string operation)
         {
             using (var web = new WebClient { Encoding = Encoding.UTF8 })
@@ -354,20 +351,10 @@ namespace EnterpriseApplications.Tests
                 MainViewer main = Start(app);
                 main.Show();   // as Application.Run shows it; its requests run on the window's thread, pumped below
                 // a message box of the window's (a request it refuses): closed, and the test fails
-                var boxes = new List<string>();
-                using (var closer = new System.Windows.Forms.Timer { Interval = 100 })
+                using (var dialogs = new SignWindowTests.Dialogs())
                 {
-                    closer.Tick += (s, e) =>
-                    {
-                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
-                        {
-                            boxes.Add(box.GetType().Name + " " + typeof(MessageBox).Assembly.GetType("System.Windows.Forms.MessageBox+MessageBoxForm")?.GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box));
-                            box.Close();
-                        }
-                    };
-                    closer.Start();
-                    var viewer = Field<AxViewerCtrl>(main, "axViewerCtrl1");
-                    var outpatients = Field<DataGridView>(main, "dgv_out");
+                    var viewer = SignWindowTests.Get<AxViewerCtrl>(main, "axViewerCtrl1");
+                    var outpatients = SignWindowTests.Get<DataGridView>(main, "dgv_out");
                     var config = Global.configData.dic_configData;
                     void Forward(string launch)
                     {
@@ -381,13 +368,13 @@ namespace EnterpriseApplications.Tests
                     // a patient the EMR does not know: nothing selected, no form
                     Forward("nurse1|GS||D002|99999999|" + DateTime.Now.ToString("yyyyMMdd") + "|O|102");
                     Assert.Equal(("nurse1", 0, ""), (config["login_user_id"], outpatients.Rows.Count, viewer.GetFormName()));
-                    Assert.Empty(boxes);
+                    Assert.Empty(dialogs.Messages);
 
                     Forward("nurse1|GS||D002|00000002|" + DateTime.Now.ToString("yyyyMMdd") + "|O|102");
                     DataGridViewRow row = Assert.Single(outpatients.Rows.Cast<DataGridViewRow>());
                     Assert.Equal(("00000002", (object)true), (row.Cells["환자번호"].Value, row.Cells[0].Value));
                     Assert.EndsWith("_00000002_김영희_102", viewer.GetFormName());   // the form 102 (마취 동의서) for the patient
-                    Assert.Empty(boxes);
+                    Assert.Empty(dialogs.Messages);
                 }
             }
         }
