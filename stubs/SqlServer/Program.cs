@@ -3,8 +3,9 @@
 // runs the SQL in one in-memory SQLite database: every schema that the schema script creates a
 // table or view in (CREATE TABLE PNX.X) is attached as its own database, so SCHEMA.TABLE works, and
 // the Oracle-flavoured functions of the EMR SQL (NVL, DECODE, TO_DATE, TO_CHAR, DBMS_LOB.SUBSTR and
-// DBMS_LOB.GETLENGTH) are SQLite functions. The SQL text itself is run as it comes, but for the dot of
-// a package function (PackageFunctions).
+// DBMS_LOB.GETLENGTH) and SQL Server's GETDATE are SQLite functions. The SQL text itself is run as it
+// comes, but for the dot of a package function (PackageFunctions) and the dbo of database.dbo.table
+// (DatabaseNames).
 //
 //   SqlServer <port> <schema.sql> <seed.sql>
 //
@@ -65,9 +66,11 @@ namespace SqlServer
 
         static bool IsNull(object value) => value == null || value is DBNull;
 
-        // The Oracle functions that the EMR SQL calls.
+        // The Oracle functions that the EMR SQL calls, and SQL Server's GETDATE.
         static void RegisterFunctions(SqliteConnection db)
         {
+            db.CreateFunction("GETDATE", () => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+
             db.CreateFunction<object, object, object>("NVL", (value, replacement) => IsNull(value) ? replacement : value);
 
             // DECODE(expr, search1, result1, ..., default)
@@ -103,6 +106,10 @@ namespace SqlServer
         // SQLite names no function with a dot: DBMS_LOB.SUBSTR( is called as DBMS_LOB_SUBSTR(.
         internal static string PackageFunctions(string sql) =>
             Regex.Replace(sql, @"\b(DBMS_LOB)\.(\w+)\s*\(", "$1_$2(", RegexOptions.IgnoreCase);
+
+        // SQL Server's database.dbo.table: the database is the attached schema of that name (amis.dbo.T is amis.T).
+        internal static string DatabaseNames(string sql) =>
+            Regex.Replace(sql, @"\b(\w+)\.dbo\.(\w+)", "$1.$2", RegexOptions.IgnoreCase);
 
         static string Text(object value) => Convert.ToString(value, CultureInfo.InvariantCulture);
 

@@ -200,7 +200,7 @@ namespace SqlServer
                 {
                     using (var cmd = db.CreateCommand())
                     {
-                        cmd.CommandText = Program.PackageFunctions(sql);
+                        cmd.CommandText = Program.PackageFunctions(Program.DatabaseNames(sql));
                         cmd.Parameters.AddRange(parameters);
                         using (var reader = cmd.ExecuteReader())
                         {

@@ -120,12 +120,14 @@ namespace EnterpriseApplications.Tests
             ["생년월일"] = "19800101", ["성별"] = "M", ["나이"] = "44",
         };
 
-        static object Signed(Dictionary<string, string> formInfo, params string[] pages) => new
+        static object Signed(Dictionary<string, string> formInfo, params string[] pages) => Signed(FormXml, formInfo, pages);
+
+        static object Signed(string formXml, Dictionary<string, string> formInfo, string[] pages) => new
         {
             formInfo = Json(formInfo),
             imgstr = Json(pages.Select((page, i) => new { i, page }).ToDictionary(p => p.i.ToString(), p => p.page)),
             record_json = Json(new Dictionary<string, string> { ["recording_01.mp4"] = Convert.ToBase64String(Encoding.UTF8.GetBytes("mp4 bytes")) }),
-            doc_complete_json = Json(new { doc_complete_json = Convert.ToBase64String(Encoding.UTF8.GetBytes(FormXml)) }),
+            doc_complete_json = Json(new { doc_complete_json = Convert.ToBase64String(Encoding.UTF8.GetBytes(formXml)) }),
         };
 
         // the page images (CONT) the EMR has for 홍길동's 수술 동의서
@@ -248,6 +250,53 @@ namespace EnterpriseApplications.Tests
                 }
                 Assert.Empty(SavedPages());
                 Assert.False(File.Exists(page));
+            }
+        }
+
+        // a questionnaire as the tablet's viewer gives it: option nn of question QQ a radio control colQQnn, selected="True"
+        // on the answers given, each control followed by its long style (the viewer's geometry and font)
+        static string Questionnaire(string name, int firstQuestion, int lastQuestion, int options, params (int, int)[] answers)
+        {
+            string style = " style=\"" + string.Concat(Enumerable.Repeat("position:absolute;left:0px;top:0px;width:20px;height:20px;font-family:굴림;", 15)) + "\"";
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<document description=\"\" id=\"104\" name=\"" + name + "\" version=\"1\" designer-version=\"2.5\">"
+                + "<control id=\"title\" type=\"label\"" + style + " />"
+                + string.Concat(from q in Enumerable.Range(firstQuestion, lastQuestion - firstQuestion + 1)
+                                from o in Enumerable.Range(0, options)
+                                select "<control id=\"col" + q.ToString("00") + o.ToString("00") + "\" type=\"radio\" selected=\"" + answers.Contains((q, o)) + "\"" + style + " />")
+                + "</document>";
+        }
+
+        [Fact]
+        public void QuestionnaireAnswersSignedOnTheTabletAreWrittenToTheVasOdiTableForCst43()
+        {
+            using (var app = new SignApp(eForm: true))
+            {
+                Start(app);
+                // a site of user code cst43 on the 아미스 EMR (the Dao takes the vendor's SQL as the start does) and its questionnaires
+                Global.configData.dic_configData["SERVER_SET|USER"] = "cst43";
+                Global.configData.dic_configData["TEST_EMR_SERVER"] = "아미스";
+                Global.Dao.init();
+                MainViewer.dic_서식["104"] = "ODI 설문지";
+                MainViewer.dic_서식["105"] = "H_초진설문지";
+                Global.emr_db_com.ExcuteQuery("ATTACH ':memory:' AS AMIS", out _);
+                Global.emr_db_com.ExcuteQuery("CREATE TABLE AMIS.TB_SIGN_FORM (PT_NO, FILE_NM, PAGE_NO, FORM_CD, FORM_NM, IO_GB, CLINIC_YMD, DEPT_CD, WRITE_ID, WRITE_YMD, WRITE_TIME, DEL_YN)", out _);
+                Dictionary<string, string> odi = FormInfo(), firstVisit = FormInfo();
+                odi["doc_name"] = "ODI 설문지";
+                firstVisit["doc_name"] = "H_초진설문지";
+                string odiXml = Questionnaire("ODI 설문지", 3, 15, 6, (3, 2), (9, 0), (15, 5));
+
+                // without the answers' table the form is saved and the answers reported lost
+                Assert.Equal("성공 에러발생", Result(Send("DocSend2", Signed(odiXml, odi, new[] { Page(Color.White) }))));
+                string columns = string.Join(", ", Enumerable.Range(1, 15).Select(i => "COL" + i.ToString("00")));
+                Global.emr_db_com.ExcuteQuery("CREATE TABLE AMIS.TB_VAS_ODI (PT_NO, WRTUSRID, WRTDT, " + columns + ")", out _);
+
+                // ODI: questions 3 to 15, options 0 to 5; 초진 설문지: the VAS of questions 1 and 2, options 0 to 10 (a second
+                // later: the pages of both ODI saves carry the time to the second)
+                Thread.Sleep(1000);
+                Assert.Equal("성공 성공", Result(Send("DocSend2", Signed(odiXml, odi, new[] { Page(Color.White) }))));
+                Assert.Equal("성공 성공", Result(Send("DocSend2", Signed(Questionnaire("H_초진설문지", 1, 2, 11, (1, 7), (2, 10)), firstVisit, new[] { Page(Color.White) }))));
+                Assert.Equal(new[] { "00000001,doctor1," + Today + ",,,2,,,,,,0,,,,,,5", "00000001,doctor1," + Today + ",7,10,,,,,,,,,,,,," },
+                    EmrSite.Query("SELECT PT_NO, WRTUSRID, SUBSTR(WRTDT, 1, 10), " + columns + " FROM AMIS.TB_VAS_ODI ORDER BY COL01").Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray)));
             }
         }
 
