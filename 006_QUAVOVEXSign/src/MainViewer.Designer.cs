@@ -322,7 +322,6 @@ namespace QUAVOVEX.Sign
             this.picbox_searchRefresh.Name = "picbox_searchRefresh";
             this.picbox_searchRefresh.Size = new System.Drawing.Size(20, 4);
             this.picbox_searchRefresh.Click += new System.EventHandler(this.picbox_searchRefresh_Click);
-            this.treeView1.ContextMenuStrip = this.cms;
             this.treeView1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.treeView1.Name = "treeView1";
             this.treeView1.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.treeView1_NodeMouseClick);

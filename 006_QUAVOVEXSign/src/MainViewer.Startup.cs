@@ -354,13 +354,14 @@ namespace QUAVOVEX.Sign
 
         /// <summary>
         /// Left click on a form opens it in the viewer for the patient selected in the list; right
-        /// click hands the node to the favourites menu.
+        /// click opens the favourites menu for the node.
         /// </summary>
         private void treeView1_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             if (e.Button == MouseButtons.Right)
             {
                 cms.Tag = e.Node;
+                cms.Show(treeView1, e.Location);
                 return;
             }
             if (e.Node.Level == 0)

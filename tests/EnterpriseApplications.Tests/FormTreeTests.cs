@@ -33,10 +33,13 @@ namespace EnterpriseApplications.Tests
         internal static void NodeClick(MainViewer main, TreeNode node, MouseButtons button = MouseButtons.Left) =>
             Call(main, "treeView1_NodeMouseClick", Get<TreeView>(main, "treeView1"), new TreeNodeMouseClickEventArgs(node, button, 1, 0, 0));
 
+        // the favourites menu, which a right click opens on a node (the tree has none of its own for blank space)
         static void MenuClick(MainViewer main, TreeNode node, string item)
         {
+            Assert.Null(Get<TreeView>(main, "treeView1").ContextMenuStrip);
             NodeClick(main, node, MouseButtons.Right);
             ContextMenuStrip cms = Get<ContextMenuStrip>(main, "cms");
+            Assert.True(cms.Visible);
             Call(main, "contexMenu_ItemClicked", cms, new ToolStripItemClickedEventArgs(cms.Items.Cast<ToolStripItem>().Single(i => i.Text == item)));
         }
 

@@ -345,9 +345,10 @@ namespace EnterpriseApplications.Tests
         }
 
         [Fact]
-        public void MergedFormSplitToolOpensOnce()
+        public void MergedFormSplitToolOpensOnceAndReportsASearchItsVendorCannotRun()
         {
             using (var app = new SignApp())
+            using (var dialogs = new Dialogs())
             {
                 MainViewer main = app.Start(Launch, "AutoUpdate");
                 main.Show();
@@ -356,6 +357,10 @@ namespace EnterpriseApplications.Tests
                 Assert.IsType<SeparateFormat>(tool);
                 Click(main, "btn_cynevo_extract");
                 Assert.Same(tool, Open("SeparateFormat"));
+
+                // 지누스 has no merged-chart queries: the search says so and the program goes on
+                All(tool).OfType<Button>().Single(b => b.Text == "조회").PerformClick();
+                Assert.StartsWith("오류 발생: ", Assert.Single(dialogs.Messages));
                 tool.Close();
             }
         }

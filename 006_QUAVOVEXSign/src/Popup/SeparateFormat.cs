@@ -35,9 +35,18 @@ namespace QUAVOVEX.Sign.Popup
 
         private void btn_search_Click(object sender, EventArgs e)
         {
-            DataSet ds = Global.Dao.SelectMergedChartInfo(dtp_from.Value.ToString("yyyyMMdd"), dtp_to.Value.ToString("yyyyMMdd"));
-            if (ds != null)
-                dgv.DataSource = ds.Tables[0];
+            try
+            {
+                DataSet ds = Global.Dao.SelectMergedChartInfo(dtp_from.Value.ToString("yyyyMMdd"), dtp_to.Value.ToString("yyyyMMdd"));
+                if (ds != null)
+                    dgv.DataSource = ds.Tables[0];
+            }
+            catch (Exception ex)
+            {
+                // a vendor without merged-chart queries (SqlLoader is 중외's): shown as btn_cynevo_extract_Click shows a failure
+                Logger.GetInstance().Log(LoggerLevel.Error, $"{ex}");
+                MessageBox.Show("오류 발생: " + ex.Message, "서식분리", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            }
         }
 
         private void btn_separate_Click(object sender, EventArgs e)
