@@ -50,6 +50,8 @@ namespace QUAVOVEX.Sign
         private Dictionary<string, string> autoset_currentdatalist = new Dictionary<string, string>();
         private AutoSetService _autoSetService;
         private Popup.drawing_popup _popupInstance;
+        // the signed-document list: the tablet's layout (m_dgv_complete_doc) and an OCR-return launch's 작성현황
+        private readonly DataGridView dgv_complete_doc = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false };
 
         public MainViewer()
         {
@@ -74,7 +76,7 @@ namespace QUAVOVEX.Sign
             // Mono's DataGridView binds again (dropping its column settings) when its handle is made, adds
             // no column for one added to its bound table and keeps each column's place in the table from
             // when it was bound: make the handles first, follow the columns, bind again after the layout
-            DataGridView dgv_complete_doc = new DataGridView { BindingContext = BindingContext };
+            dgv_complete_doc.BindingContext = BindingContext;
             foreach (DataGridView dgv in new[] { dgv_out, dgv_in, dgv_emergency, dgv_doc_temp_save, dgv_signlist_temshare, dgv_complete_doc })
             {
                 IntPtr handle = dgv.Handle;
@@ -85,9 +87,9 @@ namespace QUAVOVEX.Sign
             Common.TableColumnIinit(dgv_emergency, "E");
             Common.TableColumnIinit(dgv_doc_temp_save, "temp");
             Common.TableColumnIinit(dgv_signlist_temshare, "TS");
-            // the signed-document list only the tablet shows: its layout goes to m_dgv_complete_doc
+            // the signed-document list: its layout also goes to m_dgv_complete_doc
             Common.ReportColumnIinit(dgv_complete_doc, "S");
-            foreach (DataGridView dgv in new[] { dgv_out, dgv_in, dgv_emergency, dgv_doc_temp_save, dgv_signlist_temshare })
+            foreach (DataGridView dgv in new[] { dgv_out, dgv_in, dgv_emergency, dgv_doc_temp_save, dgv_signlist_temshare, dgv_complete_doc })
                 BindAgain(dgv);
             m_temp = (dgv_signlist_temshare.DataSource as DataTable).Clone();
             if (!Global.DBconfirm)
@@ -124,6 +126,8 @@ namespace QUAVOVEX.Sign
             noti.Visible = true;
             backgroundWorker1.RunWorkerAsync();
             btn_search_Click(this, EventArgs.Empty);
+            // once the window is up: the launch request's patient and form, or an OCR-return launch's 작성현황
+            Shown += (s, e) => { OpenRequest(); emr_jaitsign_btnClick(); };
         }
 
         /// <summary>
@@ -436,11 +440,34 @@ namespace QUAVOVEX.Sign
         }
 
         /// <summary>
-        /// 작성현황 of an OcrReturnUpdate launch: the window listing the signed documents is not among
-        /// these files (the tablet gets that list from Service.selMiddleList4, tab 5).
+        /// 작성현황 of an OcrReturnUpdate launch: in a window, the signed documents of the launch's form, day and
+        /// sequence (Config.ArgsConfig's chart_code, pat_type_date, pat_type_seq) as the vendor's
+        /// 사인리스트_ocrreturn query returns them.
         /// </summary>
         private void btn_report_Click2(object sender, EventArgs e)
         {
+            string sql;
+            switch (Global.configData.dic_configData["TEST_EMR_SERVER"])
+            {
+                case "지누스": sql = new Sql_ginus().사인리스트_ocrreturn_지누스("", ""); break;
+                case "비트": sql = new Sql_bit().사인리스트_ocrreturn("", ""); break;
+                case "엠에스": sql = new Sql_ms().사인리스트_ocrreturn("", ""); break;
+                case "sim": sql = new Sql_sim().사인리스트_ocrreturn("", ""); break;
+                case "test": sql = new Sql_test().사인리스트_ocrreturn("", ""); break;
+                default: return;
+            }
+            string resultString;
+            DataTableCollection tables = Global.emr_db_com.ExcuteQuery(sql, out resultString);
+            if (resultString != "성공")
+            {
+                Logger.GetInstance().Log(LoggerLevel.Debug, "btn_report_Click2() - " + resultString);
+                MessageBox.Show(resultString);
+                return;
+            }
+            Form report = new Form { Name = "작성현황", Text = "작성현황", Width = 1000, Height = 500, StartPosition = FormStartPosition.CenterParent };
+            report.Controls.Add(dgv_complete_doc);
+            FillGrid(dgv_complete_doc, tables[0]);
+            report.Show(this);
         }
     }
 }

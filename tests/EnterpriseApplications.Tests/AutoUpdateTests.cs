@@ -3,9 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Windows.Forms;
 using AutoUpdate;
-using QUAVOVEX.Sign.Class;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace EnterpriseApplications.Tests
@@ -29,11 +28,10 @@ namespace EnterpriseApplications.Tests
                 File.Copy(exe, Path.Combine(app.UpdateDir, "update_version", "1.0.1.0.exe"));
         }
 
-        /// <summary>AutoUpdate.exe under the name given in the install folder, run to its end (a message box would keep it).</summary>
+        /// <summary>AutoUpdate.exe under the name given in the install folder (as 006 copies it), run to its end (a message box would keep it).</summary>
         static void Run(SignApp app, string name, params string[] args)
         {
-            foreach (string ext in new[] { ".exe", ".exe.config" })
-                File.Copy(Path.Combine(BinDir, "AutoUpdate" + ext), Path.Combine(app.Dir, name + ext));
+            File.Copy(Path.Combine(BinDir, "AutoUpdate.exe"), Path.Combine(app.Dir, name + ".exe"));
             var start = new ProcessStartInfo("mono", name + ".exe " + string.Join(" ", args.Select(a => "\"" + a + "\""))) { WorkingDirectory = app.Dir, UseShellExecute = false };
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (Process exe = Process.Start(start))
@@ -110,25 +108,34 @@ namespace EnterpriseApplications.Tests
         }
 
         [Fact]
-        public void RequestIsForwardedToTheRunningProgramsService()
+        public void RequestIsForwardedToTheRunningProgram()
         {
-            using (var app = new SignApp(eForm: true))
+            // the running program as start.sh starts it, without its EMR: the tablet's login then answers with the launch's user
+            for (int i = 0; i < 100 && SignServiceTests.Listening(); i++)
+                Thread.Sleep(100);
+            using (var app = new SignApp(emr: false))
+            using (Process running = app.StartExe(Request, "AutoUpdate"))
             {
-                // the running program's window, whose thread the service hands the request to, and its service
-                IntPtr window = SignServiceTests.Start(app).Handle;
-                // what 001 sees as the running program: a process of that name
-                File.Copy("/bin/sleep", Path.Combine(app.Dir, "QUAVOVEX.Sign"));
-                using (Process running = Process.Start(new ProcessStartInfo(Path.Combine(app.Dir, "QUAVOVEX.Sign"), "60") { UseShellExecute = false }))
+                try
                 {
+                    string User()
+                    {
+                        for (int i = 0; ; i++, Thread.Sleep(100))
+                            try { return (string)JObject.Parse(SignServiceTests.Post("login2", SignServiceTests.Json(new { id = "x", pw = "x" })))["idnumber"]; }
+                            catch (Exception) when (i < 600) { }
+                    }
+                    Assert.Equal("doctor1", User());
+
                     Run(app, "AutoUpdate", "nurse1|IM||D001|00000002|20240503|O|F102");
+                    Assert.Equal("nurse1", User());
+                    // forwarded instead of updated and launched
+                    Assert.False(File.Exists(Path.Combine(app.Dir, "QUAVOVEX.Sign.exe.update.lock")));
+                    Assert.Single(Process.GetProcessesByName("QUAVOVEX.Sign"));
+                }
+                finally
+                {
                     running.Kill();
                 }
-                var config = Global.configData.dic_configData;
-                for (int i = 0; i < 100 && config["pat_id"] != "00000002"; i++, Thread.Sleep(100))
-                    Application.DoEvents();
-                Assert.Equal(("nurse1", "00000002", "20240503", "F102"), (config["login_user_id"], config["pat_id"], config["pat_type_date"], config["chart_code"]));
-                // forwarded instead of updated
-                Assert.False(File.Exists(Path.Combine(app.Dir, "QUAVOVEX.Sign.exe.update.lock")));
             }
         }
 

@@ -21,7 +21,8 @@ namespace EnterpriseApplications.Tests
     /// server (python3 http.server) with config/server_url.txt and config/1, the site config
     /// stubs/UpdateServer/site_config.txt encrypted by 006's own Crypttxt and pointed at the EMR stand-in
     /// (EmrServer, or a closed port), the e-form server stand-in (when asked for, else a closed port)
-    /// and the install folder. Start runs Program's start in this process; StartExe runs the real exe.
+    /// and, as start.sh points it, EMR/ in the install folder. Start runs Program's start in this process;
+    /// StartExe runs the real exe as start.sh does.
     /// In this process ConfigurationManager.AppSettings (repositoryServerURL) keeps what it first read: Mono
     /// reloads nothing on the start's RefreshSection.
     /// </summary>
@@ -53,7 +54,7 @@ namespace EnterpriseApplications.Tests
             UpdateDir = Dir + "-update";
             Directory.CreateDirectory(Path.Combine(UpdateDir, "config"));
             Directory.CreateDirectory(Path.Combine(Dir, UpdateFolder));
-            foreach (string file in new[] { "QUAVOVEX.Sign.exe", "QUAVOVEX.Sign.exe.config", "libwin32.so", "config_quavovex_sign.ini", "update_quavovex_sign.txt", "signcodes.xml" }
+            foreach (string file in new[] { "QUAVOVEX.Sign.exe", "QUAVOVEX.Sign.exe.config", "libwin32.so", "libkernel32.so", "config_quavovex_sign.ini", "update_quavovex_sign.txt", "signcodes.xml" }
                 .Concat(Directory.GetFiles(BinDir, "*.dll").Select(Path.GetFileName)))
                 File.Copy(Path.Combine(BinDir, file), Path.Combine(Dir, file));
 
@@ -127,10 +128,14 @@ namespace EnterpriseApplications.Tests
             return (MainViewer)start.Invoke(null, new object[] { args });
         }
 
-        /// <summary>The exe in its own process (under MONO_IOMAP, from the install folder), for paths that end in a message box or exit.</summary>
+        /// <summary>
+        /// The exe in its own process (under MONO_IOMAP, from the install folder) through a copy of the runtime named
+        /// QUAVOVEX.Sign, as start.sh starts it: for paths that end in a message box or exit, and for 001's forward.
+        /// </summary>
         public Process StartExe(params string[] args)
         {
-            var start = new ProcessStartInfo("mono", "QUAVOVEX.Sign.exe " + string.Join(" ", args.Select(a => "\"" + a + "\""))) { WorkingDirectory = Dir, UseShellExecute = false };
+            Sh("cp \"$(readlink -f \"$(command -v mono)\")\" QUAVOVEX.Sign").WaitForExit();
+            var start = new ProcessStartInfo(Path.Combine(Dir, "QUAVOVEX.Sign"), "QUAVOVEX.Sign.exe " + string.Join(" ", args.Select(a => "\"" + a + "\""))) { WorkingDirectory = Dir, UseShellExecute = false };
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             return Process.Start(start);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using DORLERIO.eForm.Viewer;
@@ -24,9 +25,10 @@ namespace EnterpriseApplications.Tests
         static readonly DateTime Now = DateTime.Now;
         static string Ymd(int days) => Now.AddDays(days).ToString("yyyyMMdd");
 
-        static MainViewer Start(SignApp app)
+        // shown: the launch request's patient selected and its form, if the tree has it, open
+        static MainViewer Start(SignApp app, string form = "101")
         {
-            MainViewer main = app.Start("doctor1|IM||D001|00000001|" + Ymd(0) + "|O|101", "AutoUpdate");
+            MainViewer main = app.Start("doctor1|IM||D001|00000001|" + Ymd(0) + "|O|" + form, "AutoUpdate");
             main.Show();
             return main;
         }
@@ -100,12 +102,61 @@ namespace EnterpriseApplications.Tests
         }
 
         [Fact]
+        public void LaunchRequestOpensItsPatientAndFormOnceTheWindowShowsAndTheFormSaves()
+        {
+            using (var app = new SignApp(eForm: true))
+            using (var dialogs = new Dialogs())
+            {
+                foreach (var (request, name, visit) in new[] { ("doctor1|IM||D001|00000001|" + Ymd(0) + "|O|101", "_00000001_홍길동_외래_IM_", "외래 " + Ymd(0) + " " + Ymd(0)),
+                    ("nurse1|GS|51|D002|00000004|" + Ymd(-3) + "|I|101", "_00000004_최민수_입원_GS_", "입원 " + Ymd(-3) + " " + Ymd(7)) })
+                {
+                    MainViewer main = app.Start(request, "AutoUpdate");
+                    AxViewerCtrl viewer = Get<AxViewerCtrl>(main, "axViewerCtrl1");
+                    Assert.Equal(0, viewer.GetTotalForms());
+                    main.Show();
+                    Assert.Equal(1, viewer.GetTotalForms());
+
+                    Click(main, "btn_complete");
+                    string[] page = Assert.Single(Pages().Where(p => p.Contains(name))).Split(' ');
+                    Assert.Equal(visit, string.Join(" ", page.Skip(1).Take(3)));
+                    Assert.True(File.Exists(page[0]));
+                }
+                Assert.Empty(dialogs.Messages);
+            }
+        }
+
+        [Fact]
+        public void OcrReturnLaunchListsTheDocumentsSignedWithItsFormDayAndSequence()
+        {
+            using (var app = new SignApp(eForm: true))
+            using (var dialogs = new Dialogs())
+            {
+                // 101 signed twice for 홍길동 (the EMR's sequence of the form stays 1)
+                for (int i = 0; i < 2; i++, Thread.Sleep(1000))   // a page's name holds its second
+                    Click(Start(app), "btn_complete");
+                string[] Listed(string sequence)
+                {
+                    MainViewer main = app.Start("doctor1|IM||D001|00000001|101|12345678|" + Ymd(0) + "|" + sequence, "OcrReturnUpdate");
+                    main.Show();
+                    Form report = Application.OpenForms["작성현황"];
+                    string[] rows = ((DataTable)Get<DataGridView>(main, "dgv_complete_doc").DataSource).Rows.Cast<DataRow>()
+                        .Select(r => r["환자번호"] + " " + r["서식명"] + " " + r["경로"].ToString().EndsWith("_00.jpg")).ToArray();
+                    report.Dispose();
+                    return rows;
+                }
+                Assert.Equal(new[] { "00000001 수술 동의서 True", "00000001 수술 동의서 True" }, Listed("1"));
+                Assert.Empty(Listed("2"));
+                Assert.Empty(dialogs.Messages);
+            }
+        }
+
+        [Fact]
         public void SaveNeedsAFormItsRequiredInputAndAPatient()
         {
             using (var app = new SignApp(eForm: true))
             using (var dialogs = new Dialogs())
             {
-                MainViewer main = Start(app);
+                MainViewer main = Start(app, "F101");
                 Click(main, "btn_complete");
                 Assert.Equal(new[] { "저장할 서식이 없습니다." }, dialogs.Messages);
 

@@ -33,13 +33,13 @@ namespace EnterpriseApplications.Tests
 
         // the program with its form tree from the e-form server (101 수술 동의서, 102 마취 동의서, 103 내시경 검사 동의서),
         // once the service it opens in the background answers (its settings name this start's e-form server)
-        internal static MainViewer Start(SignApp app)
+        internal static MainViewer Start(SignApp app, string patient = "00000001")
         {
             // the service of an earlier start closes in the background; the tablet list of forms is kept in a static
             for (int i = 0; i < 100 && Listening(); i++)
                 Thread.Sleep(100);
             MainViewer.androidBottomlist.Clear();
-            MainViewer main = app.Start("doctor1|IM||D001|00000001|" + Today + "|O|101", "AutoUpdate");
+            MainViewer main = app.Start("doctor1|IM||D001|" + patient + "|" + Today + "|O|101", "AutoUpdate");
             for (int i = 0; ; i++)
             {
                 try
@@ -74,7 +74,7 @@ namespace EnterpriseApplications.Tests
                 return web.DownloadString(Url + operation);
         }
 
-        static string Post(string operation, string body, string type = "application/json")
+        internal static string Post(string operation, string body, string type = "application/json")
         {
             using (var web = new WebClient { Encoding = Encoding.UTF8 })
             {
@@ -83,7 +83,7 @@ namespace EnterpriseApplications.Tests
             }
         }
 
-        static string Json(object value) => JsonConvert.SerializeObject(value);
+        internal static string Json(object value) => JsonConvert.SerializeObject(value);
 
         // {"contents": "<the request as JSON text>"}, as the methods read (string)contents
         static string Send(string operation, object request) => Post(operation, Json(new { contents = Json(request) }));

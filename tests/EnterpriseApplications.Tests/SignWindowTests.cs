@@ -20,7 +20,8 @@ namespace EnterpriseApplications.Tests
     [Collection("QUAVOVEX.Sign")]
     public class SignWindowTests
     {
-        const string Launch = "doctor1|IM||D001|00000001|2024-05-02|O|F101";
+        // a request with no patient: the window opens on today's lists, nothing selected
+        const string Launch = "doctor1|IM||D001||2024-05-02|O|F101";
 
         internal static T Get<T>(MainViewer main, string field) =>
             (T)typeof(MainViewer).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);

@@ -113,7 +113,8 @@ namespace EnterpriseApplications.Tests
         {
             using (var app = new SignApp(eForm: true))
             {
-                MainViewer main = app.Start("doctor1|IM||D001|00000001|" + Today + "|O|101", "AutoUpdate");
+                // a request with no patient: nothing selected once the window shows
+                MainViewer main = app.Start("doctor1|IM||D001||" + Today + "|O|101", "AutoUpdate");
                 main.Show();
                 string folder = Path.Combine(app.Dir, "doc_temp_save");
                 using (var dialogs = new Dialogs())
@@ -245,7 +246,7 @@ namespace EnterpriseApplications.Tests
             using (var app = new SignApp(eForm: true))
             {
                 app.WriteSiteConfig(new Dictionary<string, string> { ["TEMP_SHARE_SERVER_IP"] = "127.0.0.1" });
-                MainViewer main = SignServiceTests.Start(app);
+                MainViewer main = SignServiceTests.Start(app, "");   // nothing selected once the window shows
                 main.Show();
                 var config = Global.configData.dic_configData;
                 AxViewerCtrl viewer = Get<AxViewerCtrl>(main, "axViewerCtrl1");
