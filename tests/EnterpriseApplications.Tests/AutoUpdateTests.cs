@@ -55,7 +55,11 @@ namespace EnterpriseApplications.Tests
                     catch (Exception) { continue; }
                     if (command.Length > 1 && command[1] == exe)
                     {
-                        Process.GetProcessById(int.Parse(Path.GetFileName(proc))).Kill();
+                        using (Process launched = Process.GetProcessById(int.Parse(Path.GetFileName(proc))))
+                        {
+                            launched.Kill();
+                            launched.WaitForExit();
+                        }
                         return string.Join(" ", command.Skip(2));
                     }
                 }
@@ -135,6 +139,7 @@ namespace EnterpriseApplications.Tests
                 finally
                 {
                     running.Kill();
+                    running.WaitForExit();
                 }
             }
         }
@@ -169,6 +174,7 @@ namespace EnterpriseApplications.Tests
                     for (int i = 0; i < 150 && !Same(copy, served); i++)
                         Thread.Sleep(200);
                     exe.Kill();
+                    exe.WaitForExit();
                 }
                 Assert.Equal(File.ReadAllBytes(served), File.ReadAllBytes(Path.Combine(app.Dir, "AutoUpdate.exe")));
                 Assert.Equal(File.ReadAllBytes(served), File.ReadAllBytes(Path.Combine(app.Dir, "OcrReturnUpdate.exe")));

@@ -131,6 +131,8 @@ namespace EnterpriseApplications.Tests
         /// <summary>
         /// The exe in its own process (under MONO_IOMAP, from the install folder) through a copy of the runtime named
         /// QUAVOVEX.Sign, as start.sh starts it: for paths that end in a message box or exit, and for 001's forward.
+        /// The test ends it and waits for its exit: Mono's service listener of a start in this process made while
+        /// another program holds port 80 answers 400 to every request from then on.
         /// </summary>
         public Process StartExe(params string[] args)
         {

@@ -117,7 +117,7 @@ namespace EnterpriseApplications.Tests
                     Assert.Equal(1, viewer.GetTotalForms());
 
                     Click(main, "btn_complete");
-                    string[] page = Assert.Single(Pages().Where(p => p.Contains(name))).Split(' ');
+                    string[] page = Assert.Single(Pages(), p => p.Contains(name)).Split(' ');
                     Assert.Equal(visit, string.Join(" ", page.Skip(1).Take(3)));
                     Assert.True(File.Exists(page[0]));
                 }

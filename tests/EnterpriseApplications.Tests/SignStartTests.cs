@@ -61,6 +61,7 @@ namespace EnterpriseApplications.Tests
                 finally
                 {
                     exe.Kill();
+                    exe.WaitForExit();
                 }
             }
         }
@@ -86,6 +87,7 @@ namespace EnterpriseApplications.Tests
                     finally
                     {
                         exe.Kill();
+                        exe.WaitForExit();
                     }
                 }
             }
