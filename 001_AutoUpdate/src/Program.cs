@@ -23,7 +23,7 @@ namespace AutoUpdate
             string target = Path.Combine(Application.StartupPath, "QUAVOVEX.Sign.exe");
             WriteAutoUpdateLog("AutoUpdate start mode=" + mode + ", args=" + args.Length);
 
-            if (args.Length > 0 && Process.GetProcessesByName("QUAVOVEX.Sign").Length > 0)
+            if (args.Length > 0 && mode == "AutoUpdate" && Process.GetProcessesByName("QUAVOVEX.Sign").Length > 0)
             {
                 ExeDataSend send = new ExeDataSend(args[0]);
                 if (!send.Succeeded) MessageBox.Show(send.ErrorMessage, mode);

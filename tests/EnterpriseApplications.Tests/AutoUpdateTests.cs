@@ -100,14 +100,31 @@ namespace EnterpriseApplications.Tests
         }
 
         [Fact]
-        public void WithoutTheServerTheInstalledVersionIsLaunchedUnderTheCopysName()
+        public void WithoutTheServerTheCopysRequestIsLaunchedUnderItsNameEvenWhileTheProgramRuns()
         {
-            using (var app = new SignApp(emr: false))
+            // ExeDataSend reads the AutoUpdate layout alone: forwarded, this request's sequence would become the
+            // running program's HOSPITAL_NO, and its EMR login would find nobody
+            const string ocrReturn = "doctor1|IM||D001|00000001|101|12345678|20240502|1";
+            for (int i = 0; i < 100 && SignServiceTests.Listening(); i++)
+                Thread.Sleep(100);
+            using (var app = new SignApp())
+            using (Process running = app.StartExe(Request, "AutoUpdate"))
             {
-                app.StopUpdateServer();
-                Run(app, "OcrReturnUpdate", "doctor1|IM||D001|00000001|F101");
-                Assert.Equal("doctor1|IM||D001|00000001|F101 OcrReturnUpdate", Launched(app));
-                Assert.Equal("1.0.0.0", InstalledVersion(app));
+                try
+                {
+                    for (int i = 0; i < 600 && !SignServiceTests.Listening(); i++)
+                        Thread.Sleep(100);
+                    app.StopUpdateServer();
+                    Run(app, "OcrReturnUpdate", ocrReturn);
+                    Assert.Equal(ocrReturn + " OcrReturnUpdate", Launched(app));
+                    Assert.Equal("1.0.0.0", InstalledVersion(app));
+                    Assert.Equal("doctor1", (string)JObject.Parse(SignServiceTests.Post("login2", SignServiceTests.Json(new { id = "doctor1", pw = "doctor1" })))["idnumber"]);
+                }
+                finally
+                {
+                    running.Kill();
+                    running.WaitForExit();
+                }
             }
         }
 
