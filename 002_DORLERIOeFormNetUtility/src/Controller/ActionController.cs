@@ -18,12 +18,26 @@ namespace DORLERIO.eForm.NetUtility.Controller
         public Dictionary<string, object> GetListAction(eFormAuthDto dto, out string error)
         {
             error = string.Empty;
-            // Raw-string mode also returns error text as a string, which fastJSON then tries to
-            // parse.
+            // Raw-string mode also returns error text as a string; text that does not parse as
+            // JSON is reported in error.
             var result = RemoteMethodUtility.CallRemoteMethod<eFormAuthDto, eFormAuthDto>(@"getList/action", dto, true);
             if (result is string)
             {
-                return JSON.Parse(result as string) as Dictionary<string, object>;
+                var text = result as string;
+                try
+                {
+                    var parsed = JSON.Parse(text) as Dictionary<string, object>;
+                    if (parsed == null)
+                    {
+                        error = text;
+                    }
+                    return parsed;
+                }
+                catch (System.Exception)
+                {
+                    error = text;
+                    return null;
+                }
             }
             else
             {
