@@ -19,10 +19,10 @@ namespace DORLERIO.eForm
             if (IsPrivateCryptoKey)
             {
                 var keyBytes=System.Text.Encoding.UTF8.GetBytes(key);
-                var addrBytes = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces()[0].GetPhysicalAddress().GetAddressBytes();
+                var addrBytes = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces().Select(n => n.GetPhysicalAddress().GetAddressBytes()).FirstOrDefault() ?? new Byte[0];
                 Byte[] bkey = new Byte[16];
                 int addIdx = 0;
-                for (int idx = 0; idx < keyBytes.Length; idx++)
+                for (int idx = 0; idx < keyBytes.Length && idx < bkey.Length; idx++)
                 {
                     if (idx % 2==0 && addIdx<addrBytes.Length)
                     {
