@@ -2063,7 +2063,8 @@ namespace QUAVOVEX.Sign.Class
                 searchstr = strdata.Substring(istartp, iendp - istartp);
                 spos = searchstr.IndexOf(@""" " + selconvalue + @"=""") + (@""" " + selconvalue + @"=""").Length;
                 searchstr = searchstr.Substring(spos);
-                rtn_str = searchstr.Substring(0, searchstr.IndexOf(@""" "));
+                int qpos = searchstr.IndexOf(@"""");
+                rtn_str = qpos > -1 ? searchstr.Substring(0, qpos) : searchstr;
             }
 
             return rtn_str;
@@ -2107,13 +2108,13 @@ public class CustomComparer : IComparer<string>
                     while (xStart >= 0 && Char.IsDigit(x[xStart])) xStart--;
                     var yStart = yEnd - 1;
                     while (yStart >= 0 && Char.IsDigit(y[yStart])) yStart--;
-                    int result = String.Compare(x, xStart + 1, y, yStart + 1, Math.Max(xEnd - xStart, yEnd - yStart));
+                    int result = (xEnd - xStart) != (yEnd - yStart) ? (xEnd - xStart).CompareTo(yEnd - yStart) : String.Compare(x, xStart + 1, y, yStart + 1, Math.Max(xEnd - xStart, yEnd - yStart));
                     if (result != 0)
                     {
                         return result;
                     }
-                    xEnd = xStart;
-                    yEnd = yStart;
+                    xEnd = xStart + 1;
+                    yEnd = yStart + 1;
                 }
                 else
                 {
