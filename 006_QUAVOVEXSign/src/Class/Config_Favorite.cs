@@ -87,9 +87,10 @@ namespace QUAVOVEX.Sign.Class
             GetPrivateProfileString("favorite", "SIGN_NAME", "", Buf, 2048, configPath);
             if (type != "init")
             {
-                // The duplicate check matches a tag followed by '|', so "12|" also matches inside
-                // "112|".
-                if (Buf.ToString().Contains(strTag + "|"))
+                // The duplicate check matches a whole tag, preceded by '|', ',' or the start of the
+                // text and followed by '|'.
+                string bufAll = "|" + Buf.ToString();
+                if (bufAll.Contains("|" + strTag + "|") || bufAll.Contains("," + strTag + "|"))
                     return;
             }
             if (type == "init")
@@ -178,22 +179,31 @@ namespace QUAVOVEX.Sign.Class
                 // no node matches, the [0] index throws.
                 tn = tn.Nodes.Find(removestr, false)[0];
                 tn.Remove();
-                tn = tv.Nodes.Find("즐겨찾기", false)[0];
-                tn = tn.Nodes.Find(removestr, false)[0];
-                tn.Remove();
+                if (tv.Nodes.Find("즐겨찾기", false).Length > 0)
+                {
+                    tn = tv.Nodes.Find("즐겨찾기", false)[0];
+                    tn = tn.Nodes.Find(removestr, false)[0];
+                    tn.Remove();
+                }
             }
           
-            if (Buf.ToString().Contains(strTag + "|"))
+            string bare = "|" + Buf.ToString();
+            if (bare.Contains("|" + strTag + "|"))
             {
-                Buf.Replace(strTag + "|", "");
+                bare = bare.Replace("|" + strTag + "|", "|");
+                Buf.Clear();
+                Buf.Append(bare.Substring(1));
                 WritePrivateProfileString("favorite", "SIGN_NAME", Buf.ToString(), configPath);
 
                 tn = tv_ori.Nodes.Find("즐겨찾기", false)[0];
                 tn = tn.Nodes.Find(removestr, false)[0];
                 tn.Remove();
-                tn = tv.Nodes.Find("즐겨찾기", false)[0];
-                tn = tn.Nodes.Find(removestr, false)[0];
-                tn.Remove();
+                if (tv.Nodes.Find("즐겨찾기", false).Length > 0)
+                {
+                    tn = tv.Nodes.Find("즐겨찾기", false)[0];
+                    tn = tn.Nodes.Find(removestr, false)[0];
+                    tn.Remove();
+                }
             }
         }
     }
