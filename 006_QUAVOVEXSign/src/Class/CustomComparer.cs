@@ -12,18 +12,18 @@ namespace QUAVOVEX.Sign.Class
             string strX_num = Regex.Match(x, @"\d+").Value;
             string strY_num = Regex.Match(y, @"\d+").Value;
 
-            // When either name has no digits the result is -1 whatever the order of the arguments.
+            // When either name has no digits the whole names are compared as text.
             if (strX_num == "" || strY_num == "")
-                return -1;
+                return x.CompareTo(y);
 
 
             int intX = int.Parse(Regex.Match(x, @"\d+").Value);
             int intY = int.Parse(Regex.Match(y, @"\d+").Value);
 
-            // This takes the first character that is not a Latin or Hangul letter, not the text
+            // This takes the first run of Latin or Hangul letters, the text
             // part.
-            string strX = Regex.Match(x, @"[^a-zA-Z가-힣]").Value;
-            string strY = Regex.Match(y, @"[^a-zA-Z가-힣]").Value;
+            string strX = Regex.Match(x, @"[a-zA-Z가-힣]+").Value;
+            string strY = Regex.Match(y, @"[a-zA-Z가-힣]+").Value;
 
             if (strX.CompareTo(strY) == 0)
                 return intX.CompareTo(intY);
