@@ -166,7 +166,19 @@ namespace QUAVOVEX.Sign.Class
 
                     host.Description.Behaviors.Add(throttleBehavior);
 
-                    Task.Run(() => host.Open());
+                    var openHost = host;
+                    Task.Run(() =>
+                    {
+                        try
+                        {
+                            openHost.Open();
+                        }
+                        catch (CommunicationException e)
+                        {
+                            Console.WriteLine("An exception occurred: {0}", e.Message);
+                            openHost.Abort();
+                        }
+                    });
                 }
                 catch (CommunicationException e)
                 {
