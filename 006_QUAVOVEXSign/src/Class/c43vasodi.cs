@@ -45,12 +45,14 @@ namespace QUAVOVEX.Sign.Class
                     for (int i = 0; i < 11; i++)
                     {
                         // strdata is cut down each pass, so later searches, col02's included, only
-                        // see text from here on. A missing id, or one under 1000 characters in,
-                        // makes Substring throw, and nothing catches it.
-                        int newidx = strdata.IndexOf("id=\"" + item.Key + i.ToString().PadLeft(2, '0') + "\"") - 1000;
-                        strdata = strdata.Substring(newidx);
+                        // see text from here on. A missing id leaves that option unselected.
+                        int newidx = strdata.IndexOf("id=\"" + item.Key + i.ToString().PadLeft(2, '0') + "\"");
+                        if (newidx < 0) { continue; }
+                        strdata = strdata.Substring(Math.Max(0, newidx - 1000));
                         int idx = strdata.IndexOf("id=\"" + item.Key + i.ToString().PadLeft(2, '0') + "\"");
-                        if (strdata.Substring(strdata.IndexOf('<'), idx).Contains(" selected=\"True\" "))
+                        int tagidx = strdata.LastIndexOf('<', idx);
+                        int tagend = strdata.IndexOf('>', idx);
+                        if (tagidx >= 0 && tagend > tagidx && strdata.Substring(tagidx, tagend - tagidx).Contains(" selected=\"True\" "))
                         {
                             data[item.Key] = i.ToString();
                         }
@@ -66,8 +68,9 @@ namespace QUAVOVEX.Sign.Class
                         try
                         {
                             int idx = strdata.IndexOf("id=\"" + item.Key + i.ToString().PadLeft(2, '0') + "\"");
-                            string str = strdata.Substring(idx - 1000, 1400);
-                            if (str.Substring(str.LastIndexOf('<')).Contains(" selected=\"True\" "))
+                            int tagidx = strdata.LastIndexOf('<', idx);
+                            int tagend = strdata.IndexOf('>', idx);
+                            if (tagidx >= 0 && tagend > tagidx && strdata.Substring(tagidx, tagend - tagidx).Contains(" selected=\"True\" "))
                             {
                                 data[item.Key] = i.ToString();
                             }
