@@ -102,8 +102,8 @@ namespace QUAVOVEX.Sign
                 {
                     // A null result means fd.Dept was not matched that way, so it is looked up
                     // through CodeToName instead.
-                    deptname = Common.CodeToName(fd.Dept, MainViewer.deptcode);
-                    fordeptname = Common.Cb_NameToCode(fd.Dept, MainViewer.deptcode);
+                    deptname = fd.Dept;
+                    fordeptname = Common.CodeToName(fd.Dept, MainViewer.deptcode);
                 }
                 sb.Append("            <param key='deptname'><![CDATA[" + fordeptname + "]]></param> ");
                 // deptname and fordeptname are joined with a slash, e.g. "A" and "B" give "A/B". A
