@@ -203,14 +203,21 @@ public class MssqlCommon : IDisposable
     }
 
     /// <summary>
-    /// Query i is filled into ds.Tables[i]. This lines up with the table just added only when ds
-    /// starts empty and no earlier entry was skipped. The caller's ds is reused across attempts.
+    /// Query i is filled into ds.Tables[i]. A table is added for every entry, so ds.Tables[i]
+    /// exists even when ds starts empty. The caller's ds is reused across attempts, and a retry
+    /// starts from the tables and rows it held before the first.
     /// </summary>
     public DataTableCollection MultiExcuteQuery(string[] str_query, out string resultString, DataSet ds)
     {
         int errorIndex = 0;
+        int startCount = ds.Tables.Count;
+        int[] startRows = ds.Tables.Cast<DataTable>().Select(t => t.Rows.Count).ToArray();
         return RetryOnNetworkError(
         () => {
+            while (ds.Tables.Count > startCount)
+                ds.Tables.RemoveAt(ds.Tables.Count - 1);
+            for (int t = 0; t < startCount; t++)
+                while (ds.Tables[t].Rows.Count > startRows[t]) ds.Tables[t].Rows.RemoveAt(startRows[t]);
             DataTable dt = null;
             using (SqlConnection conn = new SqlConnection(ConnectionString))
             {
@@ -220,10 +227,10 @@ public class MssqlCommon : IDisposable
                     // The failure message names this position, e.g. "실패 - [2] ..." when the third
                     // query fails.
                     errorIndex = item.i;
-                    if (string.IsNullOrEmpty(item.value))
-                    continue;
                     dt = new DataTable();
                     ds.Tables.Add(dt);
+                    if (string.IsNullOrEmpty(item.value))
+                    continue;
                     using (SqlCommand comm = new SqlCommand(item.value, conn))
                     using (SqlDataAdapter adap = new SqlDataAdapter(comm))
                     {
@@ -265,8 +272,14 @@ public class MssqlCommon : IDisposable
     public DataTableCollection k_insert_MultiExcuteQuery(string[] str_query, out string resultString, DataSet ds, List<byte[]> image_bytes)
     {
         int errorIndex = 0;
+        int startCount = ds.Tables.Count;
+        int[] startRows = ds.Tables.Cast<DataTable>().Select(t => t.Rows.Count).ToArray();
         return RetryOnNetworkError(
             () => {
+                while (ds.Tables.Count > startCount)
+                    ds.Tables.RemoveAt(ds.Tables.Count - 1);
+                for (int t = 0; t < startCount; t++)
+                    while (ds.Tables[t].Rows.Count > startRows[t]) ds.Tables[t].Rows.RemoveAt(startRows[t]);
                 System.Data.DataTable dt = null;
                 using (SqlConnection conn = new SqlConnection(ConnectionString))
                 {
@@ -274,10 +287,10 @@ public class MssqlCommon : IDisposable
                     foreach (var item in str_query.Select((value, i) => new { i, value }))
                     {
                         errorIndex = item.i;
-                        if (string.IsNullOrEmpty(item.value))
-                            continue;
                         dt = new System.Data.DataTable();
                         ds.Tables.Add(dt);
+                        if (string.IsNullOrEmpty(item.value))
+                            continue;
                         using (SqlCommand comm = new SqlCommand(item.value, conn))
                         {
                             // Here the number in the name is the list index, so @value0 is
