@@ -195,14 +195,21 @@ public class OracleCommon : IDisposable
     }
 
     /// <summary>
-    /// Query i is filled into ds.Tables[i]. This lines up only when ds starts empty and no earlier
-    /// entry was skipped. The caller's ds is reused across attempts.
+    /// Query i is filled into ds.Tables[i]. A table is added for every entry, so ds.Tables[i]
+    /// exists even when ds starts empty. The caller's ds is reused across attempts, and a retry
+    /// starts from the tables and rows it held before the first.
     /// </summary>
     public DataTableCollection MultiExcuteQuery(string[] str_query, out string resultString, DataSet ds)
     {
         int errorIndex = 0;
+        int startCount = ds.Tables.Count;
+        int[] startRows = ds.Tables.Cast<DataTable>().Select(t => t.Rows.Count).ToArray();
         return RetryOnNetworkError(
         () => {
+            while (ds.Tables.Count > startCount)
+                ds.Tables.RemoveAt(ds.Tables.Count - 1);
+            for (int t = 0; t < startCount; t++)
+                while (ds.Tables[t].Rows.Count > startRows[t]) ds.Tables[t].Rows.RemoveAt(startRows[t]);
             DataTable dt = null;
             using (OracleConnection conn = new OracleConnection(ConnectionString))
             {
@@ -212,10 +219,10 @@ public class OracleCommon : IDisposable
                     // Recorded so the failure message names the query position, e.g. "실패 - [0]
                     // ..." for the first query.
                     errorIndex = item.i;
-                    if (string.IsNullOrEmpty(item.value))
-                    continue;
                     dt = new DataTable();
                     ds.Tables.Add(dt);
+                    if (string.IsNullOrEmpty(item.value))
+                    continue;
                     using (OracleCommand comm = new OracleCommand(item.value, conn))
                     using (OracleDataAdapter adap = new OracleDataAdapter(comm))
                     {
