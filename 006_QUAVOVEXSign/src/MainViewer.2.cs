@@ -131,7 +131,7 @@ namespace QUAVOVEX.Sign
                 if (formInfo["파일위치"].Contains("doc_temshare_save")) docFilePath = formInfo["파일위치"];
                 else
                 {
-                    docFilePath += formInfo["최초임시저장"].Replace(" ", "-").Replace(":", "-") + "_" + formInfo["ptno"] + "_" + formInfo["ptname"] + "_" + formInfo["생년월일"]
+                    docFilePath += (formInfo.ContainsKey("최초임시저장") && formInfo["최초임시저장"] != "" ? formInfo["최초임시저장"].Replace(" ", "-").Replace(":", "-") : filename) + "_" + formInfo["ptno"] + "_" + formInfo["ptname"] + "_" + formInfo["생년월일"]
                         + "_" + formInfo["sex"] + "_" + formInfo["age"]
                         + "_" + formInfo["doc_name"] + "_" + (formInfo["tab"] == "tp_out" ? "외래" : (formInfo["tab"] == "tp_in" ? "입원" : "수술"))
                         + "_" + formInfo["dept"] + "_미완료";
@@ -139,7 +139,7 @@ namespace QUAVOVEX.Sign
             }
             else
             {
-                docFilePath += formInfo["최초임시저장"].Replace(" ", "-").Replace(":", "-") + "_" + formInfo["ptno"] + "_" + formInfo["ptname"] + "_" + formInfo["생년월일"]
+                docFilePath += (formInfo.ContainsKey("최초임시저장") && formInfo["최초임시저장"] != "" ? formInfo["최초임시저장"].Replace(" ", "-").Replace(":", "-") : filename) + "_" + formInfo["ptno"] + "_" + formInfo["ptname"] + "_" + formInfo["생년월일"]
                         + "_" + formInfo["sex"] + "_" + formInfo["age"]
                         + "_" + formInfo["doc_name"] + "_" + (formInfo["tab"] == "tp_out" ? "외래" : (formInfo["tab"] == "tp_in" ? "입원" : "수술"))
                         + "_" + formInfo["dept"] + "_미완료";
