@@ -551,9 +551,10 @@ namespace QUAVOVEX.Sign
                         resultString = "해당 이미지는 EMR이나 다른 프로그램이 사용중입니다.\n" + ex.Message;
                         return resultString;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        resultString = gettime.ToString("yyyy-MM-dd_HH-mm-ss");
+                        Logger.GetInstance().Log(LoggerLevel.Error, string.Format("{0}", ex));
+                        resultString = "저장처리 중에 오류발생 - " + ex.Message;
                         return gettime.ToString("yyyy-MM-dd_HH-mm-ss");
                     }
                     /******* 컴포넌트 저장 ********/
