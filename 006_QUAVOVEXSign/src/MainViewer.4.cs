@@ -4,6 +4,7 @@ using System.Data;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DORLERIO.eForm.Viewer;
 using QUAVOVEX.Sign.Class;
@@ -169,11 +170,14 @@ namespace QUAVOVEX.Sign
                 return sendDate.ToString("yyyy-MM-dd_HH-mm-ss");
             }
 
-            string dupPath = formInfo["경로"].ToString();
-            DateTime nowTIME = DateTime.Now;
-            dupPath = dupPath.Replace(".jpg", ".jaitcomp").Replace(".tif", ".jaitcomp").Replace(".enc", "");
-            if (File.Exists(dupPath) == true)
-                File.Move(dupPath, dupPath + nowTIME.ToString("yyyyMMddHHmmss"));
+            if (formInfo != null)
+            {
+                string dupPath = formInfo["경로"].ToString();
+                DateTime nowTIME = DateTime.Now;
+                dupPath = dupPath.Replace(".jpg", ".jaitcomp").Replace(".tif", ".jaitcomp").Replace(".enc", "");
+                if (File.Exists(dupPath) == true)
+                    File.Move(dupPath, dupPath + nowTIME.ToString("yyyyMMddHHmmss"));
+            }
 
             return reValue;
         }
@@ -194,6 +198,12 @@ namespace QUAVOVEX.Sign
             // 경로에서 날짜와 관련된 부분을 찾아 교체합니다.
             // 경로의 일부에 날짜 정보가 포함되어 있다고 가정합니다.
             int yearIndex = oldFilePath.IndexOf("\\" + dateTime.Year.ToString() + "\\");
+            if (yearIndex < 0)
+            {
+                Match yearMatch = Regex.Match(oldFilePath, @"\\(\d{4})\\\1\d{2}\\");
+                if (yearMatch.Success)
+                    yearIndex = yearMatch.Index;
+            }
             string basePath = oldFilePath.Substring(0, yearIndex);
 
             return System.IO.Path.Combine(basePath, dateTime.ToString("yyyy"), dateTime.ToString("yyyyMM"), dateTime.ToString("yyyyMMdd"));
