@@ -267,9 +267,8 @@ namespace QUAVOVEX.Sign
 
         private void btnAutoSetEdit_Click(object sender, EventArgs e)
         {
-            if (autoset_currentdatalist.Count == 0) return;
-            // Edit and delete split on the full " : " separator and need an item to be selected,
-            // which a non-empty autoset_currentdatalist implies.
+            if (autoset_currentdatalist.Count == 0 || autosetlist.SelectedItem == null) return;
+            // Edit and delete split on the full " : " separator and need an item to be selected.
             string[] test = autosetlist.SelectedItem.ToString().Split(new string[] { " : " }, StringSplitOptions.None);
             var question = new Popup.Service.AutoSet(test[0], test[1]);
             var answer = _autoSetService.GetAutoSet(question);
@@ -288,7 +287,7 @@ namespace QUAVOVEX.Sign
 
         private void btnAutoSetDelete_Click(object sender, EventArgs e)
         {
-            if (autoset_currentdatalist.Count == 0) return;
+            if (autoset_currentdatalist.Count == 0 || autosetlist.SelectedItem == null) return;
             if (MessageBox.Show("정말 삭제하시겠습니까?", "AutoSet", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != System.Windows.Forms.DialogResult.OK) return;
             string[] test = autosetlist.SelectedItem.ToString().Split(new string[] { " : " }, StringSplitOptions.None);
             var question = new Popup.Service.AutoSet(test[0], test[1]);
@@ -538,8 +537,9 @@ namespace QUAVOVEX.Sign
                         string pageId = formPageNode.Attributes["id"].Value;
 
                         // The body, pen-drawing and attach-page entries are looked up by the same
-                        // page id as the order entry. If any of them is missing, ImportNode
-                        // receives null and the split stops in the catch block.
+                        // page id as the order entry. A missing pen-drawing or attach-page entry
+                        // is skipped; if the body entry is missing, ImportNode receives null and
+                        // the split stops in the catch block.
                         XmlNode bodyPageNode = xmlMergedDoc.SelectSingleNode($"//form/body/page[@id='{pageId}']");
                         XmlNode penDrawingPageNode = xmlMergedDoc.SelectSingleNode($"//pen-drawing/page[@id='{pageId}']");
                         XmlNode attachPageOrderNode = xmlMergedDoc.SelectSingleNode($"//changed-form/attach-page/pagemanager/order/page[@id='{pageId}']");
@@ -564,8 +564,8 @@ namespace QUAVOVEX.Sign
 
                         orderNode.AppendChild(xmlDoc_new.ImportNode(formPageNode, true));
                         bodyNode.AppendChild(xmlDoc_new.ImportNode(bodyPageNode, true));
-                        penDrawingNode.AppendChild(xmlDoc_new.ImportNode(penDrawingPageNode, true));
-                        attachPageNode.AppendChild(xmlDoc_new.ImportNode(attachPageOrderNode, true));
+                        if (penDrawingPageNode != null) penDrawingNode.AppendChild(xmlDoc_new.ImportNode(penDrawingPageNode, true));
+                        if (attachPageOrderNode != null) attachPageNode.AppendChild(xmlDoc_new.ImportNode(attachPageOrderNode, true));
                     }
                 }
 
