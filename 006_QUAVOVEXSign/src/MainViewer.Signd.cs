@@ -1368,6 +1368,8 @@ namespace QUAVOVEX.Sign
                                 if (isPcMode)
                                 {
                                     MessageBox.Show(fileName + "_" + imageRow[1].ToString() + ".jpg");
+                                    result = saveDate.ToString("yyyy-MM-dd_HH-mm-ss");
+                                    return result;
                                 }
                                 else
                                 {
