@@ -94,7 +94,7 @@ namespace QUAVOVEX.Sign
 
         // A call raised by the viewer control passes that control as sender, so that control is
         // the one saved. Any other sender, such as the save button, saves axViewerCtrl1.
-        if (sender.ToString() != "DORLERIO.eForm.Viewer.AxViewerCtrl")
+        if (!(sender is AxViewerCtrl))
         {
             form = this.axViewerCtrl1;
         }

@@ -180,12 +180,6 @@ namespace DORLERIO.eForm.Viewer
         {
         }
 
-        // callers tell the viewer from other senders by this text
-        public override string ToString()
-        {
-            return GetType().FullName;
-        }
-
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
