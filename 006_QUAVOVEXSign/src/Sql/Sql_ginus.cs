@@ -336,7 +336,7 @@ namespace QUAVOVEX.Sign.Sql
             formnm = MainViewer.dic_서식.FirstOrDefault(x => x.Key == formnm).Value;
 
 
-            if (formnm.Contains("개인") && formnm.Contains("정보") && formnm.Contains("동의"))
+            if (formnm != null && formnm.Contains("개인") && formnm.Contains("정보") && formnm.Contains("동의"))
                 ret[1] = "update " + 테이블스키마적용() + ".PMCPTBSM set crm_yn = 'N' where hos_org_no = '" + rowdata["HOSPITAL_NO"] + "' and pt_no = '" + rowdata["환자번호"] + "'";
 
 
@@ -390,7 +390,7 @@ namespace QUAVOVEX.Sign.Sql
             if (result)
             {
                 tempcode = sign_code;
-                tempname = MainViewer.dic_서식.FirstOrDefault(x => x.Key == sign_code).Value;
+                tempname = MainViewer.dic_서식.FirstOrDefault(x => x.Key == sign_code).Value ?? "";
             }
             else
             {
@@ -421,13 +421,13 @@ namespace QUAVOVEX.Sign.Sql
 
             for (int j = 0; j < page_count; j++)
             {
-                쿼리실행값[j] = " INSERT INTO " + 테이블스키마적용() + ".SIGN_DETAIL VALUES ('" + rowdata["HOSPITAL_NO"] + "','" + tempcode + "','" + tn.ToString("yyyyMMdd") + "','" + rowdata["patid"] + "','" + rowdata["dept"] + "','" + tn.ToString("yy") + "',(SELECT nvl(Max(seq_no),0) + 1 FROM " + 테이블스키마적용() + ".MOSSCANM WHERE HOS_org_no = '" + rowdata["HOSPITAL_NO"] + "' AND med_form_typ  = '" + tempcode + "' AND PT_NO = '" + rowdata["patid"] + "'),'" + Global.configData.dic_configData["TEST_EMR_SERVER_PATH"] + file_set[1] + file_set[0] + "_" + j.ToString().PadLeft(2, '0') + ".jpg','" + tempname + "','" + rowdata["성명"] + "'";
+                쿼리실행값[j] = " INSERT INTO " + 테이블스키마적용() + ".SIGN_DETAIL VALUES ('" + rowdata["HOSPITAL_NO"] + "','" + tempcode + "','" + tn.ToString("yyyyMMdd") + "','" + rowdata["patid"] + "','" + rowdata["dept"] + "','" + tn.ToString("yy") + "',(SELECT nvl(Max(seq_no),0) + 1 FROM " + 테이블스키마적용() + ".MOSSCANM WHERE HOS_org_no = '" + rowdata["HOSPITAL_NO"] + "' AND med_form_typ  = '" + tempcode + "' AND PT_NO = '" + rowdata["patid"] + "'),'" + 따옴표처리(Global.configData.dic_configData["TEST_EMR_SERVER_PATH"] + file_set[1] + file_set[0] + "_" + j.ToString().PadLeft(2, '0') + ".jpg") + "','" + tempname + "','" + 따옴표처리(rowdata["성명"]) + "'";
                 if (gubun == "수술")
                     쿼리실행값[j] += ",'" + (rowdata["IPDOPD"] == "I" ? "입원" : "외래") + "'";
                 else
                     쿼리실행값[j] += ",'" + gubun + "'";
 
-                쿼리실행값[j] += ",'" + rowdata["date"] + "','" + (rowdata["writer"] == "" ? "admin" : rowdata["writer"]) + "','" + tn.ToString("HH:mm:ss") + "','Y'";
+                쿼리실행값[j] += ",'" + rowdata["date"] + "','" + 따옴표처리(rowdata["writer"] == "" ? "admin" : rowdata["writer"]) + "','" + tn.ToString("HH:mm:ss") + "','Y'";
 
                 if (rowdata["타입"] == "tp_in")//입원 프리셋 값 넣기
                 {
