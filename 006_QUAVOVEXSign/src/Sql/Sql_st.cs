@@ -179,7 +179,7 @@ namespace QUAVOVEX.Sign.Sql
                     }
                 }
             }
-            else if (tab != "2")
+            else
             {
                 DirectoryInfo dicComInfo = new DirectoryInfo(Class.Global.configData.dic_configData["STANDALONE_PATH"] + @"quavovex_chart_pt\");
                 // The year, month and day folders are each walked in reverse of the order
@@ -329,7 +329,7 @@ namespace QUAVOVEX.Sign.Sql
 
             String fPathnews = Class.Global.configData.dic_configData["STANDALONE_PATH"];
             if (System.Diagnostics.Debugger.IsAttached) fPathnews = @"C:\test\";
-            stpath = fPathnews + "quavovex_chart_pt\\" + pt["date"].Substring(0, 4) + "\\" + pt["date"].Substring(4, 2) + "\\" + pt["date"].Substring(6, 2) + "\\";
+            stpath = fPathnews + "quavovex_chart_pt\\" + ex_pt["date"].Substring(0, 4) + "\\" + ex_pt["date"].Substring(4, 2) + "\\" + ex_pt["date"].Substring(6, 2) + "\\";
 
             string fPathnewsnews = fPathnews + "quavovex_chart_pt\\9999\\";
 
