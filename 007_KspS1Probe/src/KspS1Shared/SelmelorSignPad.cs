@@ -708,7 +708,13 @@ namespace KspS1Shared
                 try
                 {
                     Application.EnableVisualStyles();
-                    Application.SetCompatibleTextRenderingDefault(false);
+                    try
+                    {
+                        Application.SetCompatibleTextRenderingDefault(false);
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
                     using (var host = new Form())
                     using (var activeX = new AxNorveRix_Dongle())
                     {
