@@ -126,6 +126,20 @@ namespace EnterpriseApplications.Tests
         }
 
         [Fact]
+        public void AFavouriteWhoseTagEndsAnothersIsAddedAndRemovedOnItsOwn()
+        {
+            using (var app = new SignApp(eForm: true))
+            {
+                File.WriteAllText(Path.Combine(app.Dir, "config_favorite.ini"), "[favorite]\r\nSIGN_NAME=1102|\r\n");
+                MainViewer main = app.Start(Launch());
+                MenuClick(main, Form(main, "마취 동의서"), "즐겨찾기 추가");
+                Assert.Contains("SIGN_NAME=1102|102|\r\n", Ini(app));
+                MenuClick(main, Get<TreeView>(main, "treeView1").Nodes[0].Nodes[1], "즐겨찾기 삭제");
+                Assert.Contains("SIGN_NAME=1102|\r\n", Ini(app));
+            }
+        }
+
+        [Fact]
         public void FormClickedOpensInTheViewerWithTheSelectedPatientsData()
         {
             using (var app = new SignApp(eForm: true))

@@ -205,6 +205,12 @@ namespace EnterpriseApplications.Tests
                 JObject reopen = JObject.Parse(Send("DocComple_Update", saved));
                 Assert.Equal(("성공", "7"), ((string)reopen["resultString"], (string)reopen["서식지순번"]));
                 Assert.Equal(component, Decrypt((string)reopen["docstr"]));
+
+                // a patient whose name holds an apostrophe is saved as well
+                Dictionary<string, string> named = FormInfo();
+                named["ptname"] = "O'Neil";
+                Assert.StartsWith("성공 ", Result(Send("DocSend2", Signed(named, first))));
+                Assert.Equal(3, SavedPages().Length);
             }
         }
 
@@ -326,6 +332,11 @@ namespace EnterpriseApplications.Tests
                 Assert.False(File.Exists(file));
                 Assert.Single(Directory.GetFiles(Path.GetDirectoryName(file.Replace("doc_temshare_save", "doc_temshare_save_complete"))));
                 Assert.Empty(JArray.Parse(Post("selMiddleList4", Json(new { tab = "6", ptno = "00000001" }))));
+
+                // a share that was never temp-saved before is named by the time of the share
+                shared.Remove("최초임시저장");
+                Assert.Equal("성공 성공", Result(Send("Doc_temshare_save", Signed(shared, Page(Color.White)))));
+                Assert.Equal("홍길동", (string)Assert.Single(JArray.Parse(Post("selMiddleList4", Json(new { tab = "6", ptno = "00000001" }))))["성명"]);
             }
         }
 
