@@ -44,7 +44,7 @@ namespace EnterpriseApplications.Tests
         readonly string[] mainArgs = Environment.GetCommandLineArgs();
         readonly string currentDirectory = Environment.CurrentDirectory;
 
-        // Each start's AutoUpdate worker (MainViewer.6.cs) sleeps some six minutes on a pool thread: the starts of
+        // Each start's AutoUpdate worker (MainViewer.WindowEvents.cs) sleeps some six minutes on a pool thread: the starts of
         // one test run park dozens of them, and a pool that grows slowly past its minimum keeps the next start's
         // service waiting for a thread.
         static SignApp() => ThreadPool.SetMinThreads(200, 200);
