@@ -14,19 +14,19 @@ namespace AutoUpdate
 
         public ExeDataSend(string textToSend)
         {
-            Program.WriteAutoUpdateLog("ExeDataSend start payloadLength=" + (textToSend ?? "").Length, 17, ".ctor", "C:\\quavovex\\sign\\jaitsign\\AutoUpdate\\ExeDataSend.cs");
+            Program.WriteAutoUpdateLog("ExeDataSend start payloadLength=" + (textToSend ?? "").Length);
             const string endpoint = "http://localhost/jaitsign/ExeDataSend";
             try
             {
                 SendAsync(endpoint + "/" + Uri.EscapeDataString(textToSend), TimeSpan.FromSeconds(8))
                     .GetAwaiter().GetResult();
                 Succeeded = true;
-                Program.WriteAutoUpdateLog("ExeDataSend completed", 22, ".ctor", "C:\\quavovex\\sign\\jaitsign\\AutoUpdate\\ExeDataSend.cs");
+                Program.WriteAutoUpdateLog("ExeDataSend completed");
             }
             catch (Exception error)
             {
                 ErrorMessage = GetErrorMessage(error);
-                Program.WriteAutoUpdateLog("ExeDataSend failed endpoint=" + endpoint + ", " + DescribeFailure(error), 27, ".ctor", "C:\\quavovex\\sign\\jaitsign\\AutoUpdate\\ExeDataSend.cs");
+                Program.WriteAutoUpdateLog("ExeDataSend failed endpoint=" + endpoint + ", " + DescribeFailure(error));
             }
         }
 
