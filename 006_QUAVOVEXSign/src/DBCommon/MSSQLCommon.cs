@@ -76,7 +76,7 @@ public class MssqlCommon : IDisposable
         DBSID = Global.configData.dic_configData["TEST_EMR_SERVER_SID"];
         DBUserID = Global.configData.dic_configData["TEST_EMR_SERVER_ID"];
         DBPassword = Global.configData.dic_configData["TEST_EMR_SERVER_PW"];
-        DBTimeout = (60).ToString();
+        DBTimeout = "60";
     }
 
     #endregion
@@ -109,7 +109,7 @@ public class MssqlCommon : IDisposable
     {
         try
         {
-            DBTimeout = (7).ToString();
+            DBTimeout = "7";
             using (SqlConnection conn = new SqlConnection(ConnectionString))
             {
                 conn.Open();
@@ -117,14 +117,14 @@ public class MssqlCommon : IDisposable
                 conn.Close();
             }
 
-            DBTimeout = (60).ToString();
+            DBTimeout = "60";
 
             resultString = "연결성공";
             return true;
         }
         catch (Exception ex)
         {
-            DBTimeout = (60).ToString();
+            DBTimeout = "60";
 
             resultString = "연결실패 - " + ex.Message;
             return false;

@@ -74,7 +74,7 @@ public class OracleCommon : IDisposable
         DBSID = Global.configData.dic_configData["TEST_EMR_SERVER_SID"];
         DBUserID = Global.configData.dic_configData["TEST_EMR_SERVER_ID"];
         DBPassword = Global.configData.dic_configData["TEST_EMR_SERVER_PW"];
-        DBTimeout = (60).ToString();
+        DBTimeout = "60";
     }
 
     #endregion
@@ -104,7 +104,7 @@ public class OracleCommon : IDisposable
     {
         try
         {
-            DBTimeout = (60).ToString();   
+            DBTimeout = "60";   
             using (OracleConnection conn = new OracleConnection(ConnectionString))
             {
                 conn.Open();
@@ -112,14 +112,14 @@ public class OracleCommon : IDisposable
                 conn.Close();
             }
 
-            DBTimeout = (60).ToString();
+            DBTimeout = "60";
 
             resultString = "연결성공";
             return true;
         }
         catch (Exception ex)
         {
-            DBTimeout = (60).ToString();
+            DBTimeout = "60";
 
             resultString = "연결실패 - " + ex.Message;
             return false;
