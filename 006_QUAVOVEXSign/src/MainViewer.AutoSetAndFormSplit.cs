@@ -136,8 +136,8 @@ namespace QUAVOVEX.Sign
             autoset_currentdatalist.Clear();
             // List items are shown as "title : order". The spaces are removed before splitting, so
             // a title or order that contains ':' shifts the parts.
-            string[] test = autosetlist.SelectedItem.ToString().Replace(" : ", ":").Split(':');
-            autoset_currentdatalist.Add(test[0],test[1]);
+            string[] titleAndOrder = autosetlist.SelectedItem.ToString().Replace(" : ", ":").Split(':');
+            autoset_currentdatalist.Add(titleAndOrder[0],titleAndOrder[1]);
             TreeNode o_TreeNode = null;
             if (autoset_currentdatalist.Count == 1)
             {
@@ -269,8 +269,8 @@ namespace QUAVOVEX.Sign
         {
             if (autoset_currentdatalist.Count == 0 || autosetlist.SelectedItem == null) return;
             // Edit and delete split on the full " : " separator and need an item to be selected.
-            string[] test = autosetlist.SelectedItem.ToString().Split(new string[] { " : " }, StringSplitOptions.None);
-            var question = new Popup.Service.AutoSet(test[0], test[1]);
+            string[] titleAndOrder = autosetlist.SelectedItem.ToString().Split(new string[] { " : " }, StringSplitOptions.None);
+            var question = new Popup.Service.AutoSet(titleAndOrder[0], titleAndOrder[1]);
             var answer = _autoSetService.GetAutoSet(question);
 
             var autoSetPopUp = new QUAVOVEX.Sign.Popup.AutoSetPopUp();
@@ -289,8 +289,8 @@ namespace QUAVOVEX.Sign
         {
             if (autoset_currentdatalist.Count == 0 || autosetlist.SelectedItem == null) return;
             if (MessageBox.Show("정말 삭제하시겠습니까?", "AutoSet", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != System.Windows.Forms.DialogResult.OK) return;
-            string[] test = autosetlist.SelectedItem.ToString().Split(new string[] { " : " }, StringSplitOptions.None);
-            var question = new Popup.Service.AutoSet(test[0], test[1]);
+            string[] titleAndOrder = autosetlist.SelectedItem.ToString().Split(new string[] { " : " }, StringSplitOptions.None);
+            var question = new Popup.Service.AutoSet(titleAndOrder[0], titleAndOrder[1]);
             _autoSetService.Delete(question);
             ReadAutoSet();
             autosetlist.ClearSelected();

@@ -814,17 +814,17 @@ namespace QUAVOVEX.Sign.Class
                 ctx.ContentType = "text/plain; charset=utf-8;";
                 DataTable dt = null;
                 string result = "";
-                var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
-                if (aaa == null || aaa.Count == 0)
+                var request = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
+                if (request == null || request.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
-                var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["formInfo"]);
-                var img = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["imgstr"]);
+                var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)request["formInfo"]);
+                var img = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)request["imgstr"]);
                 Dictionary<string, string> record_json;
-                if (aaa.ContainsKey("record_json"))
-                    record_json = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["record_json"]);
+                if (request.ContainsKey("record_json"))
+                    record_json = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)request["record_json"]);
                 else
                     record_json = new Dictionary<string, string>();
-                Dictionary<string, string> doc_complete_json = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["doc_complete_json"]);
+                Dictionary<string, string> doc_complete_json = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)request["doc_complete_json"]);
                 for (int i = 0; i < img.Count; i++)
                     img[i.ToString()] = System.Drawing.Image.FromStream(new MemoryStream(Convert.FromBase64String(img[i.ToString()].ToString())));
 
@@ -834,7 +834,7 @@ namespace QUAVOVEX.Sign.Class
 
                 Logger.GetInstance().Log(LoggerLevel.Debug, "saveImage: " + result + " " + reverse_path);
                 Logger.GetInstance().Log(LoggerLevel.Debug, "== 서식 저장 종료 ==");
-                aaa.Clear();
+                request.Clear();
 
                 return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson(result + " " + reverse_path)));
             }
@@ -853,25 +853,25 @@ namespace QUAVOVEX.Sign.Class
                 ctx.ContentType = "text/plain; charset=utf-8;";
                 DataTable dt = null;
                 string result = "";
-                var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
+                var request = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
                 var returnobj = new Dictionary<string, object> { };
-                if (aaa == null || aaa.Count == 0)
+                if (request == null || request.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
-                var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["formInfo"]);
-                var img = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["imgstr"]);
+                var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)request["formInfo"]);
+                var img = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)request["imgstr"]);
                 Dictionary<string, string> record_json;
-                if (aaa.ContainsKey("record_json"))
-                    record_json = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["record_json"]);
+                if (request.ContainsKey("record_json"))
+                    record_json = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)request["record_json"]);
                 else
                     record_json = new Dictionary<string, string>();
 
                 for (int i = 0; i < img.Count; i++)
                     img[i.ToString()] = System.Drawing.Image.FromStream(new MemoryStream(Convert.FromBase64String(img[i.ToString()].ToString())));
 
-                returnobj = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["doc_complete_json"]);
+                returnobj = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)request["doc_complete_json"]);
 
                 string path = Global.mainform.DocSendimg(ref result, null, formInfo, img, returnobj);
-                aaa.Clear();
+                request.Clear();
 
                 return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson(result + " " + path)));
             }
@@ -889,16 +889,16 @@ namespace QUAVOVEX.Sign.Class
                 OutgoingWebResponseContext ctx = WebOperationContext.Current.OutgoingResponse;
                 ctx.ContentType = "text/plain; charset=utf-8;";
                 string result = "";
-                var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
+                var request = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
                 Dictionary<string, object> returnobj_formInfo;
                 var returnobj = new Dictionary<string, object> { };
-                if (aaa == null || aaa.Count == 0)
+                if (request == null || request.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
-                returnobj_formInfo = (Dictionary<string, object>)(global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["formInfo"]))["map"];
+                returnobj_formInfo = (Dictionary<string, object>)(global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)request["formInfo"]))["map"];
 
                 result = Global.Dao.DocPreView(returnobj_formInfo, returnobj);
 
-                aaa.Clear();
+                request.Clear();
 
                 return new MemoryStream(Encoding.UTF8.GetBytes(global::fastJSON.JSON.ToJSON(returnobj, new fastJSON.JSONParameters { UseExtensions = false })));
             }
@@ -917,19 +917,19 @@ namespace QUAVOVEX.Sign.Class
                 OutgoingWebResponseContext ctx = WebOperationContext.Current.OutgoingResponse;
                 ctx.ContentType = "text/plain; charset=utf-8;";
                 string result = "";
-                var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
+                var request = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
                 Dictionary<string, object> returnobj_formInfo;
                 var returnobj = new Dictionary<string, object> { };
-                if (aaa == null || aaa.Count == 0)
+                if (request == null || request.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
-                returnobj_formInfo = (Dictionary<string, object>)(global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["formInfo"]))["map"];
+                returnobj_formInfo = (Dictionary<string, object>)(global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)request["formInfo"]))["map"];
 
                 result = Global.Dao.DocComple_Update(returnobj_formInfo, returnobj);
 
                 returnobj.Add("resultString", result);
                 if (returnobj_formInfo.ContainsKey("서식지순번"))
                     returnobj.Add("서식지순번", returnobj_formInfo["서식지순번"]);
-                aaa.Clear();
+                request.Clear();
 
                 return new MemoryStream(Encoding.UTF8.GetBytes(global::fastJSON.JSON.ToJSON(returnobj, new fastJSON.JSONParameters { UseExtensions = false })));
             }
@@ -947,19 +947,19 @@ namespace QUAVOVEX.Sign.Class
                 OutgoingWebResponseContext ctx = WebOperationContext.Current.OutgoingResponse;
                 ctx.ContentType = "text/plain; charset=utf-8;";
                 string result = "";
-                var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
+                var request = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
                 Dictionary<string, object> returnobj_formInfo;
                 var returnobj = new Dictionary<string, object> { };
-                if (aaa == null || aaa.Count == 0)
+                if (request == null || request.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
-                returnobj_formInfo = (Dictionary<string, object>)(global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["formInfo"]))["map"];
+                returnobj_formInfo = (Dictionary<string, object>)(global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)request["formInfo"]))["map"];
 
                 result = Global.Dao.Doctemshare_Update(returnobj_formInfo, returnobj);
 
                 returnobj.Add("resultString", result);
                 if (returnobj_formInfo.ContainsKey("서식지순번"))
                     returnobj.Add("서식지순번", returnobj_formInfo["서식지순번"]);
-                aaa.Clear();
+                request.Clear();
 
                 return new MemoryStream(Encoding.UTF8.GetBytes(global::fastJSON.JSON.ToJSON(returnobj, new fastJSON.JSONParameters { UseExtensions = false })));
             }
@@ -978,17 +978,17 @@ namespace QUAVOVEX.Sign.Class
                 ctx.ContentType = "text/plain; charset=utf-8;";
                 DataTable dt = null;
                 string result = "";
-                var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
-                if (aaa == null || aaa.Count == 0)
+                var request = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
+                if (request == null || request.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
-                var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["formInfo"]);
-                var img = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)aaa["imgstr"]);
+                var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)request["formInfo"]);
+                var img = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)request["imgstr"]);
                 Dictionary<string, string> record_json;
-                if (aaa.ContainsKey("record_json"))
-                    record_json = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["record_json"]);
+                if (request.ContainsKey("record_json"))
+                    record_json = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)request["record_json"]);
                 else
                     record_json = new Dictionary<string, string>();
-                Dictionary<string, string> doc_complete_json = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["doc_complete_json"]);
+                Dictionary<string, string> doc_complete_json = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)request["doc_complete_json"]);
                 for (int i = 0; i < img.Count; i++)
                     img[i.ToString()] = System.Drawing.Image.FromStream(new MemoryStream(Convert.FromBase64String(img[i.ToString()].ToString())));
                 Logger.GetInstance().Log(LoggerLevel.Debug, "== 임시공유 시작 ==");
@@ -996,7 +996,7 @@ namespace QUAVOVEX.Sign.Class
                 Logger.GetInstance().Log(LoggerLevel.Debug, "saveImage: " + result + " " + reverse_path);
                 Logger.GetInstance().Log(LoggerLevel.Debug, "== 임시공유 종료 ==");
 
-                aaa.Clear();
+                request.Clear();
 
                 return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson(result + " " + reverse_path)));
             }
@@ -1015,14 +1015,14 @@ namespace QUAVOVEX.Sign.Class
                 ctx.ContentType = "text/plain; charset=utf-8;";
                 DataTable dt = null;
                 string result = "성공";
-                var aaa = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
+                var request = global::fastJSON.JSON.ToObject<Dictionary<string, object>>((string)contents);
 
-                if (aaa == null || aaa.Count == 0)
+                if (request == null || request.Count == 0)
                     return new MemoryStream(Encoding.UTF8.GetBytes(RturnStrJson("Error - 동의서 작성 실패 - 데이터null")));
 
-                var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)aaa["formInfo"]);
+                var formInfo = global::fastJSON.JSON.ToObject<Dictionary<string, string>>((string)request["formInfo"]);
 
-                aaa.Clear();
+                request.Clear();
 
 
                 string temp_path = formInfo["temppath"];

@@ -192,14 +192,14 @@ namespace QUAVOVEX.Sign.Class
 
         private void InitCondition(List<codename> temp, Dictionary<string, string> diccode)
         {
-            codename temp55 = new codename();
-            temp55.code = ""; temp55.name = "전체"; temp.Add(temp55);
-            foreach (var tempd in diccode)
+            codename item = new codename();
+            item.code = ""; item.name = "전체"; temp.Add(item);
+            foreach (var entry in diccode)
             {
-                temp55 = new codename();
-                temp55.code = tempd.Key;
-                temp55.name = tempd.Value;
-                temp.Add(temp55);
+                item = new codename();
+                item.code = entry.Key;
+                item.name = entry.Value;
+                temp.Add(item);
             }
         }
 

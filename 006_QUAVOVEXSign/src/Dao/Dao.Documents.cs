@@ -206,8 +206,8 @@ namespace QUAVOVEX.Sign.Dao {
 
                     using (Crypttxt txt = new Crypttxt()) {
                         string tempString = txt.DESDeCrypt(File.ReadAllText(fi.FullName)).Split(new string[] { "\"/rowdata" }, StringSplitOptions.None)[0];
-                        foreach (string aaa in tempString.Split(new string[] { "\"," }, StringSplitOptions.None)) {
-                            string[] s = aaa.Split(new string[] { ":\"" }, StringSplitOptions.None);
+                        foreach (string field in tempString.Split(new string[] { "\"," }, StringSplitOptions.None)) {
+                            string[] s = field.Split(new string[] { ":\"" }, StringSplitOptions.None);
                             if (dt.Columns.Contains(s[0].ToString())) {
                                 try {
                                     r[s[0].ToString()] = s[1].ToString().Replace("null", "false");
@@ -289,8 +289,8 @@ namespace QUAVOVEX.Sign.Dao {
 
                     using (Crypttxt txt = new Crypttxt()) {
                         string tempString = txt.DESDeCrypt(File.ReadAllText(fi.FullName)).Split(new string[] { "\"/rowdata" }, StringSplitOptions.None)[0];
-                        foreach (string aaa in tempString.Split(new string[] { "\"," }, StringSplitOptions.None)) {
-                            string[] s = aaa.Split(new string[] { ":\"" }, StringSplitOptions.None);
+                        foreach (string field in tempString.Split(new string[] { "\"," }, StringSplitOptions.None)) {
+                            string[] s = field.Split(new string[] { ":\"" }, StringSplitOptions.None);
                             s[0] = s[0].ToString().Trim('"');
 
                             if (dt.Columns.Contains(s[0].ToString())) {

@@ -184,33 +184,33 @@ namespace QUAVOVEX.Sign.Sql
                 DirectoryInfo dicComInfo = new DirectoryInfo(Class.Global.configData.dic_configData["STANDALONE_PATH"] + @"quavovex_chart_pt\");
                 // The year, month and day folders are each walked in reverse of the order
                 // returned.
-                foreach (DirectoryInfo dichai in dicComInfo.GetDirectories().Reverse())
+                foreach (DirectoryInfo yearDir in dicComInfo.GetDirectories().Reverse())
                 {
                     // Folders 9995 to 9999 hold copies and archives rather than dated records, so
                     // they are kept out of the date walk.
-                    if (dichai.Name == "9999" || dichai.Name == "9998" || dichai.Name == "9997" || dichai.Name == "9996" || dichai.Name == "9995") continue;
+                    if (yearDir.Name == "9999" || yearDir.Name == "9998" || yearDir.Name == "9997" || yearDir.Name == "9996" || yearDir.Name == "9995") continue;
 
                     if (from_datepicker == "") from_datepicker = DateTime.Now.ToString("yyyyMMdd");
                     if (datepicker == "") datepicker = DateTime.Now.ToString("yyyyMMdd");
-                    if (Int32.TryParse(dichai.Name, out int result))
+                    if (Int32.TryParse(yearDir.Name, out int result))
                     {
                         // Each level compares only its own part of the two dates, year here and
                         // then month and day below. The day bounds therefore apply inside every
                         // month in range. Folder names that are not numbers are skipped by
                         // TryParse.
-                        if (Convert.ToInt32(dichai.Name) >= Convert.ToInt32(from_datepicker.Substring(0, 4)) && (Convert.ToInt32(dichai.Name) <= Convert.ToInt32(datepicker.Substring(0, 4))))
+                        if (Convert.ToInt32(yearDir.Name) >= Convert.ToInt32(from_datepicker.Substring(0, 4)) && (Convert.ToInt32(yearDir.Name) <= Convert.ToInt32(datepicker.Substring(0, 4))))
                         {
-                            foreach (DirectoryInfo dichai2 in dichai.GetDirectories().Reverse())
-                                if (Int32.TryParse(dichai2.Name, out result))
+                            foreach (DirectoryInfo monthDir in yearDir.GetDirectories().Reverse())
+                                if (Int32.TryParse(monthDir.Name, out result))
                                 {
-                                    if (Convert.ToInt32(dichai2.Name) >= Convert.ToInt32(from_datepicker.Substring(4, 2)) && (Convert.ToInt32(dichai2.Name) <= Convert.ToInt32(datepicker.Substring(4, 2))))
+                                    if (Convert.ToInt32(monthDir.Name) >= Convert.ToInt32(from_datepicker.Substring(4, 2)) && (Convert.ToInt32(monthDir.Name) <= Convert.ToInt32(datepicker.Substring(4, 2))))
                                     {
-                                        foreach (DirectoryInfo dichai3 in dichai2.GetDirectories().Reverse())
-                                            if (Int32.TryParse(dichai3.Name, out result))
+                                        foreach (DirectoryInfo dayDir in monthDir.GetDirectories().Reverse())
+                                            if (Int32.TryParse(dayDir.Name, out result))
                                             {
-                                                if (Convert.ToInt32(dichai3.Name) >= Convert.ToInt32(from_datepicker.Substring(6, 2)) && (Convert.ToInt32(dichai3.Name) <= Convert.ToInt32(datepicker.Substring(6, 2))))
+                                                if (Convert.ToInt32(dayDir.Name) >= Convert.ToInt32(from_datepicker.Substring(6, 2)) && (Convert.ToInt32(dayDir.Name) <= Convert.ToInt32(datepicker.Substring(6, 2))))
                                                 {
-                                                    foreach (FileInfo fInfo in dichai3.GetFiles())
+                                                    foreach (FileInfo fInfo in dayDir.GetFiles())
                                                     {
                                                         if (fInfo.Extension.Contains("delete")) continue;
                                                         if (!fInfo.Name.StartsWith(tab + "_")) continue;
@@ -276,16 +276,16 @@ namespace QUAVOVEX.Sign.Sql
             DirectoryInfo dicComInfo = new DirectoryInfo(Class.Global.configData.dic_configData["STANDALONE_PATH"] + "quavovex_chart_pt\\9998\\");
             if (!dicComInfo.Exists) { dicComInfo.Create(); }
 
-            String fPathnews = Class.Global.configData.dic_configData["STANDALONE_PATH"];
-            if (System.Diagnostics.Debugger.IsAttached) fPathnews = @"C:\test\";
-            stpath = fPathnews + "quavovex_chart_pt\\" + pt["date"].Substring(0, 4) + "\\" + pt["date"].Substring(4, 2) + "\\" + pt["date"].Substring(6, 2) + "\\";
+            String rootPath = Class.Global.configData.dic_configData["STANDALONE_PATH"];
+            if (System.Diagnostics.Debugger.IsAttached) rootPath = @"C:\test\";
+            stpath = rootPath + "quavovex_chart_pt\\" + pt["date"].Substring(0, 4) + "\\" + pt["date"].Substring(4, 2) + "\\" + pt["date"].Substring(6, 2) + "\\";
 
-            string fPathnewsnews = fPathnews + "quavovex_chart_pt\\9999\\";
+            string flatPath = rootPath + "quavovex_chart_pt\\9999\\";
 
             // The archive path copies the record's own date folders so archived files can be found
             // by date.
-            String fPathnew = fPathnews + "quavovex_chart_pt\\9998\\" + pt["date"].Substring(0, 4) + "\\" + pt["date"].Substring(4, 2) + "\\" + pt["date"].Substring(6, 2) + "\\";
-            dicComInfo = new DirectoryInfo(fPathnew);
+            String archivePath = rootPath + "quavovex_chart_pt\\9998\\" + pt["date"].Substring(0, 4) + "\\" + pt["date"].Substring(4, 2) + "\\" + pt["date"].Substring(6, 2) + "\\";
+            dicComInfo = new DirectoryInfo(archivePath);
             if (!dicComInfo.Exists) { dicComInfo.Create(); }
 
             if (pt["경로"].Contains("quavovex_chart_pt\\9999") || pt["tab"].ToString() == "2")
@@ -293,7 +293,7 @@ namespace QUAVOVEX.Sign.Sql
                 try
                 {
                     File.Delete(pt["경로"].ToString());
-                    File.Move(pt["경로"].ToString().Replace(fPathnewsnews, stpath), pt["경로"].ToString().Replace(fPathnewsnews, fPathnew));
+                    File.Move(pt["경로"].ToString().Replace(flatPath, stpath), pt["경로"].ToString().Replace(flatPath, archivePath));
                 }
                 catch (Exception ex) { rtn = ex.Message; }
             }
@@ -303,7 +303,7 @@ namespace QUAVOVEX.Sign.Sql
                 {
                     // Records outside tab 2 exist only in their date folder, so a single move
                     // archives them.
-                    File.Move(pt["경로"].ToString(), pt["경로"].ToString().Replace(stpath, fPathnew));
+                    File.Move(pt["경로"].ToString(), pt["경로"].ToString().Replace(stpath, archivePath));
 
                 }
                 catch (Exception ex) { rtn = ex.Message; }
@@ -327,25 +327,25 @@ namespace QUAVOVEX.Sign.Sql
             DirectoryInfo dicComInfo = new DirectoryInfo(Class.Global.configData.dic_configData["STANDALONE_PATH"] + "quavovex_chart_pt\\9998\\");
             if (!dicComInfo.Exists) { dicComInfo.Create(); }
 
-            String fPathnews = Class.Global.configData.dic_configData["STANDALONE_PATH"];
-            if (System.Diagnostics.Debugger.IsAttached) fPathnews = @"C:\test\";
-            stpath = fPathnews + "quavovex_chart_pt\\" + ex_pt["date"].Substring(0, 4) + "\\" + ex_pt["date"].Substring(4, 2) + "\\" + ex_pt["date"].Substring(6, 2) + "\\";
+            String rootPath = Class.Global.configData.dic_configData["STANDALONE_PATH"];
+            if (System.Diagnostics.Debugger.IsAttached) rootPath = @"C:\test\";
+            stpath = rootPath + "quavovex_chart_pt\\" + ex_pt["date"].Substring(0, 4) + "\\" + ex_pt["date"].Substring(4, 2) + "\\" + ex_pt["date"].Substring(6, 2) + "\\";
 
-            string fPathnewsnews = fPathnews + "quavovex_chart_pt\\9999\\";
+            string flatPath = rootPath + "quavovex_chart_pt\\9999\\";
 
             // Archives under the previous date from ex_pt, because the edit may have moved the
             // record to a new date.
-            String fPathnew = fPathnews + "quavovex_chart_pt\\9998\\" + ex_pt["date"].Substring(0, 4) + "\\" + ex_pt["date"].Substring(4, 2) + "\\" + ex_pt["date"].Substring(6, 2) + "\\";
-            dicComInfo = new DirectoryInfo(fPathnew);
+            String archivePath = rootPath + "quavovex_chart_pt\\9998\\" + ex_pt["date"].Substring(0, 4) + "\\" + ex_pt["date"].Substring(4, 2) + "\\" + ex_pt["date"].Substring(6, 2) + "\\";
+            dicComInfo = new DirectoryInfo(archivePath);
             if (!dicComInfo.Exists) { dicComInfo.Create(); }
             if (pt["경로"].Contains("quavovex_chart_pt\\9999") || pt["tab"].ToString() == "2")
             {
                 try
                 {
-                    File.Copy(pt["경로"].ToString(), pt["경로"].ToString().Replace(fPathnewsnews, fPathnew + DateTime.Now.ToString("yyyymmddhhmmss") + "_"));
+                    File.Copy(pt["경로"].ToString(), pt["경로"].ToString().Replace(flatPath, archivePath + DateTime.Now.ToString("yyyymmddhhmmss") + "_"));
 
                     File.Delete(pt["경로"].ToString());
-                    File.Delete(ex_pt["경로"].ToString().Replace(fPathnewsnews, fPathnews + "quavovex_chart_pt\\" + ex_pt["date"].Substring(0, 4) + "\\" + ex_pt["date"].Substring(4, 2) + "\\" + ex_pt["date"].Substring(6, 2) + "\\"));
+                    File.Delete(ex_pt["경로"].ToString().Replace(flatPath, rootPath + "quavovex_chart_pt\\" + ex_pt["date"].Substring(0, 4) + "\\" + ex_pt["date"].Substring(4, 2) + "\\" + ex_pt["date"].Substring(6, 2) + "\\"));
                 }
                 catch (Exception ex) { rtn = ex.Message; }
             }
@@ -355,7 +355,7 @@ namespace QUAVOVEX.Sign.Sql
                 {
                     // Copying before deleting leaves the old content in the archive if the delete
                     // fails. The time prefix keeps repeated edits from overwriting each other.
-                    File.Copy(pt["경로"].ToString(), pt["경로"].ToString().Replace(stpath, fPathnew + DateTime.Now.ToString("yyyymmddhhmmss") + "_"));
+                    File.Copy(pt["경로"].ToString(), pt["경로"].ToString().Replace(stpath, archivePath + DateTime.Now.ToString("yyyymmddhhmmss") + "_"));
 
                     File.Delete(pt["경로"].ToString());
 
