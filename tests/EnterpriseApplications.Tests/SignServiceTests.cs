@@ -388,6 +388,16 @@ namespace EnterpriseApplications.Tests
                 Assert.Contains("ptname:오지환\r\n", File.ReadAllText(Record("오지환")));
                 Assert.EndsWith("\r\nsex:M\r\naddress:서울", File.ReadAllText(Record("오지환")));   // from the resident number
 
+                // the list of a range across a month's end holds the records of its last days (into
+                // a table of the columns a record fills; no EMR's outpatient list has 경로)
+                var december = new Dictionary<string, string>(patient) { ["ptno"] = "S0002", ["date"] = "20251230" };
+                Assert.Equal("성공", Result(Send("SAPtAdd", new { pt = Json(december) })));
+                var list = new DataTable();
+                foreach (string column in "Sel 경로 환자번호 성명 생년월일 PT_BIRTHDAY 성별 나이 의사 DR_NAME 진료과 DEPT 진료일 진단명 수술명 WARD ROOM PT_PHONE PT_ADDRESS JUMIN_NO".Split(' '))
+                    list.Columns.Add(column);
+                new QUAVOVEX.Sign.Sql.Sql_st().SAPtselect(list, "1", false, "2025-12-25", "2026-01-05", "", "", "", "", "");
+                Assert.Equal(new[] { "S0002" }, list.Rows.Cast<DataRow>().Select(r => (string)r["환자번호"]));
+
                 // the record's file as the list gives it (경로): the old one archived under 9998, the new one saved
                 var edited = new Dictionary<string, string>(patient) { ["ptname"] = "오지훈", ["경로"] = Record("오지환") };
                 var before = new Dictionary<string, string>(patient) { ["경로"] = Record("오지환") };

@@ -194,21 +194,20 @@ namespace QUAVOVEX.Sign.Sql
                     if (datepicker == "") datepicker = DateTime.Now.ToString("yyyyMMdd");
                     if (Int32.TryParse(yearDir.Name, out int result))
                     {
-                        // Each level compares only its own part of the two dates, year here and
-                        // then month and day below. The day bounds therefore apply inside every
-                        // month in range. Folder names that are not numbers are skipped by
-                        // TryParse.
+                        // Each level compares the date its folders name so far, the year here and
+                        // then year and month, and the whole date, below. Folder names that are
+                        // not numbers are skipped by TryParse.
                         if (Convert.ToInt32(yearDir.Name) >= Convert.ToInt32(from_datepicker.Substring(0, 4)) && (Convert.ToInt32(yearDir.Name) <= Convert.ToInt32(datepicker.Substring(0, 4))))
                         {
                             foreach (DirectoryInfo monthDir in yearDir.GetDirectories().Reverse())
                                 if (Int32.TryParse(monthDir.Name, out result))
                                 {
-                                    if (Convert.ToInt32(monthDir.Name) >= Convert.ToInt32(from_datepicker.Substring(4, 2)) && (Convert.ToInt32(monthDir.Name) <= Convert.ToInt32(datepicker.Substring(4, 2))))
+                                    if (Convert.ToInt32(yearDir.Name + monthDir.Name) >= Convert.ToInt32(from_datepicker.Substring(0, 6)) && (Convert.ToInt32(yearDir.Name + monthDir.Name) <= Convert.ToInt32(datepicker.Substring(0, 6))))
                                     {
                                         foreach (DirectoryInfo dayDir in monthDir.GetDirectories().Reverse())
                                             if (Int32.TryParse(dayDir.Name, out result))
                                             {
-                                                if (Convert.ToInt32(dayDir.Name) >= Convert.ToInt32(from_datepicker.Substring(6, 2)) && (Convert.ToInt32(dayDir.Name) <= Convert.ToInt32(datepicker.Substring(6, 2))))
+                                                if (Convert.ToInt32(yearDir.Name + monthDir.Name + dayDir.Name) >= Convert.ToInt32(from_datepicker.Substring(0, 8)) && (Convert.ToInt32(yearDir.Name + monthDir.Name + dayDir.Name) <= Convert.ToInt32(datepicker.Substring(0, 8))))
                                                 {
                                                     foreach (FileInfo fInfo in dayDir.GetFiles())
                                                     {
