@@ -192,7 +192,7 @@ namespace QUAVOVEX.Sign
                                 if (keyValue.Key.Contains("HOS_BTN_" + Global.configData.dic_configData["chart_code"]))
                                 {
                                     strText = dic_서식.FirstOrDefault(x => x.Value == keyValue.Value).Value;
-                                    if (strText == "") strText = keyValue.Value;
+                                    if (string.IsNullOrEmpty(strText)) strText = keyValue.Value;
                                     break;
                                 }
                             }

@@ -185,6 +185,14 @@ namespace EnterpriseApplications.Tests
                 Send("998");
                 Assert.Equal((1, "00000001"), (viewer.GetTotalForms(), Fos(main).Descendants("param").Single(p => (string)p.Attribute("key") == "ptno").Value));
                 Assert.EndsWith("_102", viewer.GetFormName());
+                // one that the EMR's form list lacks is opened by its name as the setting gives it
+                string code = MainViewer.dic_서식.Single(f => f.Value == "수술 동의서").Key;
+                MainViewer.dic_서식.Remove(code);
+                config["HOS_BTN_997"] = "수술 동의서";
+                Send("997");
+                MainViewer.dic_서식[code] = "수술 동의서";
+                Assert.Equal(1, viewer.GetTotalForms());
+                Assert.EndsWith("_101", viewer.GetFormName());
                 Send("999");
                 Assert.Equal(0, viewer.GetTotalForms());
 
