@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace QUAVOVEX.Sign.Class
@@ -230,7 +231,7 @@ namespace QUAVOVEX.Sign.Class
                 }
 
             }
-            SyncDown();
+            SyncDown().Wait();
             while (true)
             {
                 if (Global.configData.dic_configData.ContainsKey("isSetting") && Global.configData.dic_configData["isSetting"] == "true")
@@ -363,7 +364,7 @@ namespace QUAVOVEX.Sign.Class
             }
         }
 
-        private static async void SyncDown()
+        private static async Task SyncDown()
         {
             if (!Directory.Exists(Application.StartupPath + @"\config"))
                 Directory.CreateDirectory(Application.StartupPath + @"\config");
