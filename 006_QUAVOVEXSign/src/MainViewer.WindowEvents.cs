@@ -466,9 +466,9 @@ namespace QUAVOVEX.Sign
             popupview_thread.Start();
 
             // Spins until the popup thread has built the form and created its handle, so the
-            // caller returns only once the popup window exists. The loop has no sleep and no
-            // timeout.
-            while (true)
+            // caller returns only once the popup window exists, or until that thread has ended
+            // without it. The loop has no sleep.
+            while (popupview_thread.IsAlive)
             {
                 if (popupview != null)
                     if (popupview.IsHandleCreated)
