@@ -451,8 +451,7 @@ namespace QUAVOVEX.Sign
 
                     // Each order page at index i is paired with row i of the last table in the
                     // data set, so that table needs at least as many rows as there are pages; a
-                    // shorter table throws, is caught below, and returns only the documents built
-                    // so far.
+                    // shorter table throws, is logged below, and the error goes on to the save.
                     for (int i = 0; i < formPageNodes.Count; i++)
                     {
                         var row = dtFileList.Rows[i];
@@ -539,7 +538,7 @@ namespace QUAVOVEX.Sign
                         // The body, pen-drawing and attach-page entries are looked up by the same
                         // page id as the order entry. A missing pen-drawing or attach-page entry
                         // is skipped; if the body entry is missing, ImportNode receives null and
-                        // the split stops in the catch block.
+                        // the split fails through the catch block.
                         XmlNode bodyPageNode = xmlMergedDoc.SelectSingleNode($"//form/body/page[@id='{pageId}']");
                         XmlNode penDrawingPageNode = xmlMergedDoc.SelectSingleNode($"//pen-drawing/page[@id='{pageId}']");
                         XmlNode attachPageOrderNode = xmlMergedDoc.SelectSingleNode($"//changed-form/attach-page/pagemanager/order/page[@id='{pageId}']");
@@ -574,6 +573,7 @@ namespace QUAVOVEX.Sign
             catch (Exception ex)
             {
                 Logger.GetInstance().Log(LoggerLevel.Error, $"병합된 서식 분리 에러 {ex}");
+                throw;
             }
 
             Logger.GetInstance().Log(LoggerLevel.Debug, $"xmlDocList.Count: {xmlDocList.Count}");
