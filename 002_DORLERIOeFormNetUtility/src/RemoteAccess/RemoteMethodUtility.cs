@@ -177,8 +177,8 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
             DataContractJsonSerializer jsonSerializer = GetTypedJsonSerializer<TRequest>();
 
             string jsonString = string.Empty;
-            // Other dto types send an empty body; dictionary values are joined without URL
-            // encoding, e.g. {a:1,b:2} becomes "a=1&b=2".
+            // Other dto types send an empty body; dictionary values are URL-encoded and joined,
+            // e.g. {a:1,b:2} becomes "a=1&b=2".
             if (dto is IEFormModel)
             {
                 jsonString = MakeJsonParam(dto, jsonSerializer);
@@ -192,7 +192,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                     {
                         jsonString += "&";
                     }
-                    jsonString += string.Format("{0}={1}", key, customDto[key]);
+                    jsonString += string.Format("{0}={1}", key, HttpUtility.UrlEncode(Convert.ToString(customDto[key]), Encoding.GetEncoding(RepositoryHttpRequestEncode)));
                 }
             }
 
@@ -307,7 +307,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                 {
                     parameters += "&";
                 }
-                parameters += string.Format("{0}={1}", key, postParams[key]);
+                parameters += string.Format("{0}={1}", key, HttpUtility.UrlEncode(postParams[key], Encoding.GetEncoding(RepositoryHttpRequestEncode)));
             }
 
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(_serverApplicationUrl);
@@ -392,7 +392,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
                 {
                     parameters += "&";
                 }
-                parameters += string.Format("{0}={1}", key, postParams[key]);
+                parameters += string.Format("{0}={1}", key, HttpUtility.UrlEncode(postParams[key], Encoding.GetEncoding(RepositoryHttpRequestEncode)));
             }
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(_serverApplicationUrl);
             if (postParams.Count > 0)
@@ -604,7 +604,7 @@ namespace DORLERIO.eForm.NetUtility.RemoteAccess
             _serverApplicationUrl = GetServiceUrlDivison<AuthDto>();
 
             Encoding requestEncoding = Encoding.GetEncoding(RepositoryHttpRequestEncode);
-            // Credentials are URL-encoded with the configured request encoding, unlike the
+            // Credentials are URL-encoded with the configured request encoding, as in the
             // dictionary overloads.
             param = string.Format("userId={0}&password={1}", HttpUtility.UrlEncode(dto.UserID, requestEncoding), HttpUtility.UrlEncode(dto.Password, requestEncoding));
 
